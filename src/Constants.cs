@@ -138,6 +138,11 @@ namespace cyriLia.Certificati
             public static string MEFCodiceAsl = "mef_codiceAsl";
             public static string MEFCodiceRegione = "mef_codiceRegione";
             public static string UsageRights = "usageRights";
+            /// <summary>
+            /// Base address (e.g. http://127.0.0.1:8080/) to which SogeiClient sends its requests,
+            /// keeping their path; unset, the SAC hosts written in SogeiClient.
+            /// </summary>
+            public static string SacAddress = "sac_address";
 		}
 	}
 }

@@ -8,7 +8,6 @@ using Android.Widget;
 using cyriLia.Certificati.Droid.Activities;
 using System.Collections.Generic;
 using System.Collections;
-using cyriLia.Certificati.Core;
 using Android.Net;
 using System.Linq;
 

@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
-using cyriLia.Certificati.Core.Services;
 
 namespace cyriLia.Certificati.Droid
 {

@@ -1,5 +1,4 @@
 using System;
-using cyriLia.Certificati.Core.Services;
 
 using Android.OS;
 

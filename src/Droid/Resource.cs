@@ -14,6 +14,43 @@ namespace cyriLia.Certificati.Droid
 			global::Mono.Data.Sqlcipher.Resource.String.library_name = global::cyriLia.Certificati.Droid.Resource.String.library_name;
 		}
 
+		public class Animation
+		{
+			
+			// aapt resource value: 0x7f0b0000
+			public const int avanti_slide_in = 2131427328;
+			
+			// aapt resource value: 0x7f0b0001
+			public const int avanti_slide_out = 2131427329;
+			
+			// aapt resource value: 0x7f0b0002
+			public const int indietro_slide_in = 2131427330;
+			
+			// aapt resource value: 0x7f0b0003
+			public const int indietro_slide_out = 2131427331;
+			
+			// aapt resource value: 0x7f0b0004
+			public const int slide_in_left = 2131427332;
+			
+			// aapt resource value: 0x7f0b0005
+			public const int slide_in_right = 2131427333;
+			
+			// aapt resource value: 0x7f0b0006
+			public const int slide_out_left = 2131427334;
+			
+			// aapt resource value: 0x7f0b0007
+			public const int slide_out_right = 2131427335;
+			
+			static Animation()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Animation()
+			{
+			}
+		}
+		
 		public class Animator
 		{
 			
@@ -63,6 +100,9 @@ namespace cyriLia.Certificati.Droid
 			// aapt resource value: 0x7f010006
 			public const int divider = 2130771974;
 			
+			// aapt resource value: 0x7f01000b
+			public const int hint = 2130771979;
+			
 			// aapt resource value: 0x7f01000a
 			public const int tabLayout = 2130771978;
 			
@@ -74,6 +114,12 @@ namespace cyriLia.Certificati.Droid
 			
 			// aapt resource value: 0x7f010009
 			public const int tabStripRight = 2130771977;
+			
+			// aapt resource value: 0x7f01000c
+			public const int title = 2130771980;
+			
+			// aapt resource value: 0x7f01000d
+			public const int value = 2130771981;
 			
 			static Attribute()
 			{
@@ -102,6 +148,12 @@ namespace cyriLia.Certificati.Droid
 			
 			// aapt resource value: 0x7f06000b
 			public const int background_1 = 2131099659;
+			
+			// aapt resource value: 0x7f06001c
+			public const int background_floating_material_dark = 2131099676;
+			
+			// aapt resource value: 0x7f06001d
+			public const int background_floating_material_light = 2131099677;
 			
 			// aapt resource value: 0x7f06000e
 			public const int block_column_1 = 2131099662;
@@ -153,6 +205,24 @@ namespace cyriLia.Certificati.Droid
 			
 			// aapt resource value: 0x7f060011
 			public const int light_green = 2131099665;
+			
+			// aapt resource value: 0x7f06001e
+			public const int material_blue_500 = 2131099678;
+			
+			// aapt resource value: 0x7f06001f
+			public const int material_blue_grey_800 = 2131099679;
+			
+			// aapt resource value: 0x7f060020
+			public const int material_blue_grey_950 = 2131099680;
+			
+			// aapt resource value: 0x7f060021
+			public const int material_lime_500 = 2131099681;
+			
+			// aapt resource value: 0x7f060022
+			public const int material_orange_500 = 2131099682;
+			
+			// aapt resource value: 0x7f060023
+			public const int material_red_500 = 2131099683;
 			
 			// aapt resource value: 0x7f060018
 			public const int refresh_bar_0 = 2131099672;
@@ -221,6 +291,9 @@ namespace cyriLia.Certificati.Droid
 		
 		public class Drawable
 		{
+			
+			// aapt resource value: 0x7f02005e
+			public const int ab_icon = 2130837598;
 			
 			// aapt resource value: 0x7f020000
 			public const int apptheme_edit_text_holo_light = 2130837504;
@@ -402,6 +475,9 @@ namespace cyriLia.Certificati.Droid
 			// aapt resource value: 0x7f02003b
 			public const int donna = 2130837563;
 			
+			// aapt resource value: 0x7f020064
+			public const int ic_action_discard = 2130837604;
+			
 			// aapt resource value: 0x7f02003c
 			public const int ic_action_edit = 2130837564;
 			
@@ -441,6 +517,12 @@ namespace cyriLia.Certificati.Droid
 			// aapt resource value: 0x7f020048
 			public const int ic_navigation_accept = 2130837576;
 			
+			// aapt resource value: 0x7f020060
+			public const int icon_carto = 2130837600;
+			
+			// aapt resource value: 0x7f020061
+			public const int icon_carto_grigio = 2130837601;
+			
 			// aapt resource value: 0x7f020049
 			public const int m_action_create = 2130837577;
 			
@@ -458,6 +540,12 @@ namespace cyriLia.Certificati.Droid
 			
 			// aapt resource value: 0x7f02004e
 			public const int on = 2130837582;
+			
+			// aapt resource value: 0x7f020062
+			public const int patientfemale = 2130837602;
+			
+			// aapt resource value: 0x7f020063
+			public const int patientmale = 2130837603;
 			
 			// aapt resource value: 0x7f02004f
 			public const int radio_off = 2130837583;
@@ -501,6 +589,9 @@ namespace cyriLia.Certificati.Droid
 			// aapt resource value: 0x7f02005c
 			public const int tab_unselected_pressed_cyriliacertificati = 2130837596;
 			
+			// aapt resource value: 0x7f02005f
+			public const int titlehisalute = 2130837599;
+			
 			// aapt resource value: 0x7f02005d
 			public const int uomo = 2130837597;
 			
@@ -522,6 +613,9 @@ namespace cyriLia.Certificati.Droid
 			
 			// aapt resource value: 0x7f0a0004
 			public const int AccessCodeUnlockText = 2131361796;
+			
+			// aapt resource value: 0x7f0a008a
+			public const int ActivateButton = 2131361930;
 			
 			// aapt resource value: 0x7f0a000b
 			public const int ActivationCodeBlock = 2131361803;
@@ -556,6 +650,12 @@ namespace cyriLia.Certificati.Droid
 			// aapt resource value: 0x7f0a0007
 			public const int AuthorizationUsernameBlock = 2131361799;
 			
+			// aapt resource value: 0x7f0a008b
+			public const int Button = 2131361931;
+			
+			// aapt resource value: 0x7f0a008c
+			public const int ButtonCompile = 2131361932;
+			
 			// aapt resource value: 0x7f0a001d
 			public const int CityListView = 2131361821;
 			
@@ -568,6 +668,9 @@ namespace cyriLia.Certificati.Droid
 			// aapt resource value: 0x7f0a0056
 			public const int CompletaAccessCodeButton = 2131361878;
 			
+			// aapt resource value: 0x7f0a008d
+			public const int Description = 2131361933;
+			
 			// aapt resource value: 0x7f0a001a
 			public const int DiagnosisEditView = 2131361818;
 			
@@ -576,6 +679,9 @@ namespace cyriLia.Certificati.Droid
 			
 			// aapt resource value: 0x7f0a0048
 			public const int DisplaySentSicknessNotesButton = 2131361864;
+			
+			// aapt resource value: 0x7f0a008e
+			public const int DisplaySicknessNotesButton = 2131361934;
 			
 			// aapt resource value: 0x7f0a0028
 			public const int EditPatientComuneButton = 2131361832;
@@ -604,6 +710,9 @@ namespace cyriLia.Certificati.Droid
 			// aapt resource value: 0x7f0a0045
 			public const int ExemptionTitleLabel = 2131361861;
 			
+			// aapt resource value: 0x7f0a008f
+			public const int Image = 2131361935;
+			
 			// aapt resource value: 0x7f0a0031
 			public const int ImageButton1 = 2131361841;
 			
@@ -615,6 +724,12 @@ namespace cyriLia.Certificati.Droid
 			
 			// aapt resource value: 0x7f0a0066
 			public const int InfoButton = 2131361894;
+			
+			// aapt resource value: 0x7f0a0090
+			public const int Label = 2131361936;
+			
+			// aapt resource value: 0x7f0a0091
+			public const int LayoutContainer = 2131361937;
 			
 			// aapt resource value: 0x7f0a0077
 			public const int LinearDetailBody = 2131361911;
@@ -703,6 +818,12 @@ namespace cyriLia.Certificati.Droid
 			// aapt resource value: 0x7f0a001f
 			public const int PhoneLabel = 2131361823;
 			
+			// aapt resource value: 0x7f0a0092
+			public const int PhoneNumber = 2131361938;
+			
+			// aapt resource value: 0x7f0a0093
+			public const int PhoneSection = 2131361939;
+			
 			// aapt resource value: 0x7f0a0040
 			public const int PhoneSectionContainer = 2131361856;
 			
@@ -726,6 +847,12 @@ namespace cyriLia.Certificati.Droid
 			
 			// aapt resource value: 0x7f0a0010
 			public const int ReleaseDateBlock = 2131361808;
+			
+			// aapt resource value: 0x7f0a0094
+			public const int Root1 = 2131361940;
+			
+			// aapt resource value: 0x7f0a0095
+			public const int Root3 = 2131361941;
 			
 			// aapt resource value: 0x7f0a0053
 			public const int SendMailButton = 2131361875;
@@ -781,8 +908,20 @@ namespace cyriLia.Certificati.Droid
 			// aapt resource value: 0x7f0a0067
 			public const int SicknessNoteSentListView = 2131361895;
 			
+			// aapt resource value: 0x7f0a0096
+			public const int SicknessNoteSentMenuNew = 2131361942;
+			
+			// aapt resource value: 0x7f0a0097
+			public const int SicknessNoteSentMenuRefresh = 2131361943;
+			
+			// aapt resource value: 0x7f0a0098
+			public const int SicknessNoteSentMenu_Annulla = 2131361944;
+			
 			// aapt resource value: 0x7f0a0011
 			public const int StartDateBlock = 2131361809;
+			
+			// aapt resource value: 0x7f0a0099
+			public const int TabItemTextView = 2131361945;
 			
 			// aapt resource value: 0x7f0a003e
 			public const int TelefonoSection = 2131361854;
@@ -793,8 +932,23 @@ namespace cyriLia.Certificati.Droid
 			// aapt resource value: 0x7f0a0022
 			public const int Text2 = 2131361826;
 			
+			// aapt resource value: 0x7f0a009a
+			public const int TextViewPatientDate = 2131361946;
+			
+			// aapt resource value: 0x7f0a009b
+			public const int TextViewPatientSurname = 2131361947;
+			
+			// aapt resource value: 0x7f0a009c
+			public const int Title = 2131361948;
+			
 			// aapt resource value: 0x7f0a0078
 			public const int TitleTextView = 2131361912;
+			
+			// aapt resource value: 0x7f0a009d
+			public const int TitleValueBlock1 = 2131361949;
+			
+			// aapt resource value: 0x7f0a009e
+			public const int TitleValueBlock2 = 2131361950;
 			
 			// aapt resource value: 0x7f0a007b
 			public const int TitleValue_LinearDetailContainer = 2131361915;
@@ -877,6 +1031,51 @@ namespace cyriLia.Certificati.Droid
 			// aapt resource value: 0x7f0a0080
 			public const int action_settings_menu = 2131361920;
 			
+			// aapt resource value: 0x7f0a009f
+			public const int activationBlock = 2131361951;
+			
+			// aapt resource value: 0x7f0a00a0
+			public const int addressText = 2131361952;
+			
+			// aapt resource value: 0x7f0a00a1
+			public const int authorizationCompleteButton = 2131361953;
+			
+			// aapt resource value: 0x7f0a00a2
+			public const int availabilityAddressText = 2131361954;
+			
+			// aapt resource value: 0x7f0a00a3
+			public const int availabilityCityNextButton = 2131361955;
+			
+			// aapt resource value: 0x7f0a00a4
+			public const int availabilityCityText = 2131361956;
+			
+			// aapt resource value: 0x7f0a00a5
+			public const int availabilityPostalCodeText = 2131361957;
+			
+			// aapt resource value: 0x7f0a00a6
+			public const int availabilityProvinceText = 2131361958;
+			
+			// aapt resource value: 0x7f0a00a7
+			public const int availabilitySurnameText = 2131361959;
+			
+			// aapt resource value: 0x7f0a00a8
+			public const int cityNextButton = 2131361960;
+			
+			// aapt resource value: 0x7f0a00a9
+			public const int citySearchResults = 2131361961;
+			
+			// aapt resource value: 0x7f0a00aa
+			public const int citySearchView = 2131361962;
+			
+			// aapt resource value: 0x7f0a00ab
+			public const int cityText = 2131361963;
+			
+			// aapt resource value: 0x7f0a00ac
+			public const int conferma = 2131361964;
+			
+			// aapt resource value: 0x7f0a00ad
+			public const int extended_sicknessnote_sent_refresher = 2131361965;
+			
 			// aapt resource value: 0x7f0a000f
 			public const int footer = 2131361807;
 			
@@ -885,6 +1084,12 @@ namespace cyriLia.Certificati.Droid
 			
 			// aapt resource value: 0x7f0a007a
 			public const int imageButton1 = 2131361914;
+			
+			// aapt resource value: 0x7f0a00ae
+			public const int itemSettingsMenuAuthorizzazione = 2131361966;
+			
+			// aapt resource value: 0x7f0a00af
+			public const int ivPatient = 2131361967;
 			
 			// aapt resource value: 0x7f0a0049
 			public const int linearLayout1 = 2131361865;
@@ -895,20 +1100,110 @@ namespace cyriLia.Certificati.Droid
 			// aapt resource value: 0x7f0a004d
 			public const int linearLayout3 = 2131361869;
 			
+			// aapt resource value: 0x7f0a00b0
+			public const int menuNext = 2131361968;
+			
+			// aapt resource value: 0x7f0a00b1
+			public const int menu_save = 2131361969;
+			
+			// aapt resource value: 0x7f0a00b2
+			public const int mnShowSentNotes = 2131361970;
+			
+			// aapt resource value: 0x7f0a00b3
+			public const int mnrefresh = 2131361971;
+			
+			// aapt resource value: 0x7f0a00b4
+			public const int mnsettings = 2131361972;
+			
 			// aapt resource value: 0x7f0a0032
 			public const int myButton = 2131361842;
+			
+			// aapt resource value: 0x7f0a00b5
+			public const int nameText = 2131361973;
 			
 			// aapt resource value: 0x7f0a0000
 			public const int password = 2131361792;
 			
+			// aapt resource value: 0x7f0a00b6
+			public const int passwordBlock = 2131361974;
+			
+			// aapt resource value: 0x7f0a00b7
+			public const int patientsListView = 2131361975;
+			
+			// aapt resource value: 0x7f0a00b8
+			public const int phoneType = 2131361976;
+			
+			// aapt resource value: 0x7f0a00b9
+			public const int pincodeBlock = 2131361977;
+			
 			// aapt resource value: 0x7f0a0001
 			public const int plaintext = 2131361793;
+			
+			// aapt resource value: 0x7f0a00ba
+			public const int postalCodeText = 2131361978;
+			
+			// aapt resource value: 0x7f0a00bb
+			public const int provinceText = 2131361979;
+			
+			// aapt resource value: 0x7f0a00bc
+			public const int pull_to_refresh = 2131361980;
 			
 			// aapt resource value: 0x7f0a004b
 			public const int refresher = 2131361867;
 			
 			// aapt resource value: 0x7f0a006d
 			public const int scrollView1 = 2131361901;
+			
+			// aapt resource value: 0x7f0a00bd
+			public const int searchView = 2131361981;
+			
+			// aapt resource value: 0x7f0a00be
+			public const int sendMEFButton = 2131361982;
+			
+			// aapt resource value: 0x7f0a00bf
+			public const int sendMEFProtocolLabel = 2131361983;
+			
+			// aapt resource value: 0x7f0a00c0
+			public const int sendSmsButton = 2131361984;
+			
+			// aapt resource value: 0x7f0a00c1
+			public const int settingsAccountBox = 2131361985;
+			
+			// aapt resource value: 0x7f0a00c2
+			public const int settingsAccountNameText = 2131361986;
+			
+			// aapt resource value: 0x7f0a00c3
+			public const int settingsAccountTitle = 2131361987;
+			
+			// aapt resource value: 0x7f0a00c4
+			public const int settingsMEFCredentialsBox = 2131361988;
+			
+			// aapt resource value: 0x7f0a00c5
+			public const int settingsMEFCredentialsTitle = 2131361989;
+			
+			// aapt resource value: 0x7f0a00c6
+			public const int settingsPasswordText = 2131361990;
+			
+			// aapt resource value: 0x7f0a00c7
+			public const int settingsPincodeText = 2131361991;
+			
+			// aapt resource value: 0x7f0a00c8
+			public const int settingsServerBox = 2131361992;
+			
+			// aapt resource value: 0x7f0a00c9
+			public const int settingsServerText = 2131361993;
+			
+			// aapt resource value: 0x7f0a00ca
+			public const int settingsServerTitle = 2131361994;
+			
+			// aapt resource value: 0x7f0a00cb
+			public const int settingsUsernameText = 2131361995;
+			
+			// aapt resource value: 0x7f0a00cc
+			public const int sickNotesSentListView = 2131361996;
+			
+			// aapt resource value: 0x7f0a00cd
+			public const int surnameText = 2131361997;
 			
 			// aapt resource value: 0x7f0a006a
 			public const int tabcontent = 2131361898;
@@ -928,8 +1223,29 @@ namespace cyriLia.Certificati.Droid
 			// aapt resource value: 0x7f0a006c
 			public const int tabsText = 2131361900;
 			
+			// aapt resource value: 0x7f0a00ce
+			public const int taxCodeText = 2131361998;
+			
 			// aapt resource value: 0x7f0a0002
 			public const int toggle = 2131361794;
+			
+			// aapt resource value: 0x7f0a00cf
+			public const int tvAddress = 2131361999;
+			
+			// aapt resource value: 0x7f0a00d0
+			public const int tvCF = 2131362000;
+			
+			// aapt resource value: 0x7f0a00d1
+			public const int tvDateOfBirth = 2131362001;
+			
+			// aapt resource value: 0x7f0a00d2
+			public const int tvName = 2131362002;
+			
+			// aapt resource value: 0x7f0a00d3
+			public const int ulssBlock = 2131362003;
+			
+			// aapt resource value: 0x7f0a00d4
+			public const int usernameBlock = 2131362004;
 			
 			static Id()
 			{
@@ -947,6 +1263,42 @@ namespace cyriLia.Certificati.Droid
 			// aapt resource value: 0x7f030000
 			public const int AccessCodeView = 2130903040;
 			
+			// aapt resource value: 0x7f030019
+			public const int ListItemPatient = 2130903065;
+			
+			// aapt resource value: 0x7f03001a
+			public const int PatientDetail = 2130903066;
+			
+			// aapt resource value: 0x7f03001b
+			public const int Patients = 2130903067;
+			
+			// aapt resource value: 0x7f03001c
+			public const int PhoneListItem = 2130903068;
+			
+			// aapt resource value: 0x7f03001d
+			public const int Row_One_Section_Item = 2130903069;
+			
+			// aapt resource value: 0x7f03001e
+			public const int Settings = 2130903070;
+			
+			// aapt resource value: 0x7f03001f
+			public const int SicknessNoteListItem = 2130903071;
+			
+			// aapt resource value: 0x7f030020
+			public const int TabItem = 2130903072;
+			
+			// aapt resource value: 0x7f030021
+			public const int Welcome = 2130903073;
+			
+			// aapt resource value: 0x7f030022
+			public const int activity_patient = 2130903074;
+			
+			// aapt resource value: 0x7f030023
+			public const int activity_send_mef = 2130903075;
+			
+			// aapt resource value: 0x7f030024
+			public const int activity_sickness_note_sent = 2130903076;
+			
 			// aapt resource value: 0x7f030001
 			public const int apptheme_tab_indicator_holo = 2130903041;
 			
@@ -961,6 +1313,12 @@ namespace cyriLia.Certificati.Droid
 			
 			// aapt resource value: 0x7f030005
 			public const int CitySearchView = 2130903045;
+			
+			// aapt resource value: 0x7f030025
+			public const int authorization = 2130903077;
+			
+			// aapt resource value: 0x7f030026
+			public const int block = 2130903078;
 			
 			// aapt resource value: 0x7f030006
 			public const int control_listview_twocolsitem = 2130903046;
@@ -1007,6 +1365,12 @@ namespace cyriLia.Certificati.Droid
 			// aapt resource value: 0x7f030014
 			public const int TabView = 2130903060;
 			
+			// aapt resource value: 0x7f030027
+			public const int search_layout = 2130903079;
+			
+			// aapt resource value: 0x7f030028
+			public const int setaccesscodelayout = 2130903080;
+			
 			// aapt resource value: 0x7f030015
 			public const int tabwidget_tabs = 2130903061;
 			
@@ -1015,6 +1379,9 @@ namespace cyriLia.Certificati.Droid
 			
 			// aapt resource value: 0x7f030017
 			public const int WelcomeView = 2130903063;
+			
+			// aapt resource value: 0x7f030018
+			public const int titlevalueblock = 2130903064;
 			
 			static Layout()
 			{
@@ -1028,6 +1395,15 @@ namespace cyriLia.Certificati.Droid
 		
 		public class Menu
 		{
+			
+			// aapt resource value: 0x7f090008
+			public const int SicknessNoteSentMenu = 2131296264;
+			
+			// aapt resource value: 0x7f090009
+			public const int SicknessNoteSentMenu_Edit = 2131296265;
+			
+			// aapt resource value: 0x7f09000a
+			public const int citizen_menu = 2131296266;
 			
 			// aapt resource value: 0x7f090000
 			public const int menu_activity_actions = 2131296256;
@@ -1052,6 +1428,15 @@ namespace cyriLia.Certificati.Droid
 			
 			// aapt resource value: 0x7f090007
 			public const int menu_sicknessnotesent_actions_editmode = 2131296263;
+			
+			// aapt resource value: 0x7f09000b
+			public const int patient_option_menu = 2131296267;
+			
+			// aapt resource value: 0x7f09000c
+			public const int settings_menu = 2131296268;
+			
+			// aapt resource value: 0x7f09000d
+			public const int welcome_option_menu = 2131296269;
 			
 			static Menu()
 			{
@@ -1191,23 +1576,35 @@ namespace cyriLia.Certificati.Droid
 		public class Styleable
 		{
 			
-			// aapt resource value: { 0x7F010000,0x7F010001,0x7F010002,0x7F010003,0x7F010004,0x7F010005 }
+			// aapt resource value: { 0x7F010000,0x7F010001,0x7F010002,0x7F010003,0x7F010004,0x7F010005,0x7F01000B,0x7F01000C,0x7F01000D }
 			public static int[] CustomBlock = new int[] {
 				2130771968,
 				2130771969,
 				2130771970,
 				2130771971,
 				2130771972,
-				2130771973};
+				2130771973,
+				2130771979,
+				2130771980,
+				2130771981};
 			
 			// aapt resource value: 0x00000005
 			public const int CustomBlock_FontName = 5;
 			
+			// aapt resource value: 0x00000006
+			public const int CustomBlock_hint = 6;
+			
 			// aapt resource value: 0x00000004
 			public const int CustomBlock_Readonly = 4;
 			
+			// aapt resource value: 0x00000007
+			public const int CustomBlock_title = 7;
+			
 			// aapt resource value: 0x00000000
 			public const int CustomBlock_TitleText = 0;
+			
+			// aapt resource value: 0x00000008
+			public const int CustomBlock_value = 8;
 			
 			// aapt resource value: 0x00000003
 			public const int CustomBlock_ValueHint = 3;

@@ -37,7 +37,7 @@ namespace cyriLia.Certificati.Shared
 		public void SyncAll()
 		{
 			//if there is no connection return
-			if(Core.Reachability.InternetConnectionStatus() == Core.Reachability.NetworkStatus.NotReachable){
+			if(Core.Reachability.InternetConnectionStatus() == Core.NetworkStatus.NotReachable){
 				return;
 			}
 

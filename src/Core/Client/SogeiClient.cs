@@ -6,7 +6,6 @@ using System.Net;
 using Xamarin.Auth;
 using cyriLia.Certificati.Core.Model;
 using System.Xml.Linq;
-using cyriLia.Certificati.Core.Client.Events;
 using System.Text;
 
 namespace cyriLia.Certificati.Core.Client
@@ -868,6 +867,12 @@ namespace cyriLia.Certificati.Core.Client
         /// </summary>
         private string Post(Uri address, string requestText, string contentType = "application/x-www-form-urlencoded", string soapAction = "")
         {
+            // When the SAC address setting is set, the request goes there with the same path and query.
+            var sacAddress = ApplicationController.Current.Settings.Get(Constants.Settings.SacAddress);
+            if (!string.IsNullOrEmpty(sacAddress))
+            {
+                address = new Uri(sacAddress.TrimEnd('/') + address.PathAndQuery);
+            }
             var client = new WebClient();
             client.Headers[HttpRequestHeader.ContentType] = contentType;
             // Credentials are ASCII-encoded, so any non-ASCII character is sent as '?', and

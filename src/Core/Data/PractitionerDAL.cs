@@ -1,7 +1,5 @@
 using System.Linq;
-using cyriLia.Certificati.Code.Action;
 using cyriLia.Certificati.Code.Data;
-using cyriLia.Certificati.Core.Data.Contracts.Data;
 using cyriLia.Certificati.Core.Model;
 using cyriLia.Certificati.Shared;
 

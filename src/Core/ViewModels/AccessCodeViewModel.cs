@@ -1,5 +1,4 @@
 using System;
-using cyriLia.Certificati.Code.Utility;
 
 namespace cyriLia.Certificati.Core.ViewModels
 {

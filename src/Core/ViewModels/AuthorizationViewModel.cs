@@ -6,12 +6,10 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using cyriLia.Certificati.Code.Data;
-using cyriLia.Certificati.Code.Utility;
 using cyriLia.Certificati.Core.Client;
 using cyriLia.Certificati.Core.Data;
 using cyriLia.Certificati.Core.ViewModels;
 using Xamarin.Auth;
-using Xamarin.Insights;
 
 namespace cyriLia.Certificati.Core.ViewModels
 {

@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using cyriLia.Certificati.Code.Data;
-using cyriLia.Certificati.Code.Utility;
 using cyriLia.Certificati.Core.Business;
 using cyriLia.Certificati.Core.Client;
 using cyriLia.Certificati.Core.Data;
 using cyriLia.Certificati.Core.Model;
-using ReportingCenter;
+using static cyriLia.Certificati.ReportingCenter;
 using Xamarin.Auth;
-using Xamarin.Insights;
 
 namespace cyriLia.Certificati.Core.ViewModels
 {
@@ -375,9 +373,9 @@ namespace cyriLia.Certificati.Core.ViewModels
             if (HasError != true)
             {
                 var param = new Dictionary<String, object>();
-                param.Add(Core.Pages.Arguments.Patient, Patient);
-                param.Add(Core.Pages.Arguments.ProtocolId, ProtocolId);
-                param.Add(Core.Pages.Arguments.ReleaseDate, ReleaseDate);
+                param.Add(Pages.Arguments.Patient, Patient);
+                param.Add(Pages.Arguments.ProtocolId, ProtocolId);
+                param.Add(Pages.Arguments.ReleaseDate, ReleaseDate);
 
                 ApplicationController.Current.NavigateTo(Pages.Identifiers.SendMEF, param);
 

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Android.Content;
-using Android.Telephony;
-using cyriLia.Certificati.Actions;
-using cyriLia.Certificati.Code.Action;
 using cyriLia.Certificati.Core.Model;
 
 namespace cyriLia.Certificati.Core.ViewModels

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using cyriLia.Certificati.Code.Action;
 using cyriLia.Certificati.Core.Business;
 using cyriLia.Certificati.Core.Model;
 

@@ -4,11 +4,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using cyriLia.Certificati.Code.Action;
-using cyriLia.Certificati.Actions;
 using cyriLia.Certificati.Code.Data;
 using cyriLia.Certificati.Core.Business;
-using cyriLia.Certificati.Code.Network.Contracts.Rest;
 using cyriLia.Certificati.Core.Model;
 using cyriLia.Certificati.Shared;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using cyriLia.Certificati.Code.Utility;
 using cyriLia.Certificati.Core.Model;
 using Xamarin.Auth;
 

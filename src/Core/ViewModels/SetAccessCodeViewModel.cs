@@ -1,11 +1,9 @@
 using System;
 using cyriLia.Certificati.Code.Data;
-using cyriLia.Certificati.Code.Utility;
 using cyriLia.Certificati.Core.Client;
 using cyriLia.Certificati.Core.Data;
 using cyriLia.Certificati.Core.Model;
 using Xamarin.Auth;    
-using Xamarin.Insights;
 
 namespace cyriLia.Certificati.Core.ViewModels
 {

@@ -29,7 +29,7 @@ namespace cyriLia.Certificati.Droid.Activities
         {
             base.OnCreate(bundle);
 
-            SetContentView(cyriLia.FARMA.Droid.Resource.Layout.authorization);
+            SetContentView(Resource.Layout.authorization);
 
             UsernameBlock = FindViewById<TitleValueBlock>(Resource.Id.usernameBlock);
             PasswordBlock = FindViewById<TitleValueBlock>(Resource.Id.passwordBlock);

@@ -8,7 +8,6 @@ using Android.Views.InputMethods;
 using cyriLia.Certificati.Core.ViewModels;
 using cyriLia.Certificati.Droid.Activities.Adapters;
 using Android.Graphics;
-using cyriLia.Certificati.Core.Managers;
 
 namespace cyriLia.Certificati.Droid.Activities
 {

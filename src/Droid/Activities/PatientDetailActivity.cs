@@ -96,7 +96,7 @@ namespace cyriLia.Certificati.Droid.Activities
 
             // Must stay last: ConfigureView reads every view looked up above, so setting Patient
             // earlier would hit null fields.
-            ViewModel.Patient = this.GetNavigationArgument<Patient>(Core.ViewModels.Pages.Arguments.Patient);
+            ViewModel.Patient = this.GetNavigationArgument<Patient>(Pages.Arguments.Patient);
         }
 
         /// <summary>

@@ -9,7 +9,6 @@ using cyriLia.Certificati.Core.ViewModels;
 using cyriLia.Certificati.Core.ViewModels.Data;
 using cyriLia.Certificati.Droid.Activities.Adapters;
 using Android.Views;
-using cyriLia.Certificati.Core;
 
 namespace cyriLia.Certificati.Droid.Activities
 {
@@ -181,7 +180,7 @@ namespace cyriLia.Certificati.Droid.Activities
 		void NotifyViewMode()
 		{
 
-			if (ViewModel.ViewMode == SicknessNoteSentViewModel.SentViewMode.Initial) return;
+			if (ViewModel.ViewMode == SicknessNoteSentViewModel.SentViewMode.Undefined) return;
 			var intent = new Intent("it.valvivex.cyrilia.sicknessnotesent");
 			intent.PutExtra("action", "viewMode");
 			intent.PutExtra("action_value", ViewModel.ViewMode.ToString());
