@@ -49,7 +49,7 @@ namespace Device
 				}
 
 				string line;
-				while ((line = Console.In.ReadLine()) != null)
+				while (Prompt(screen) && (line = Console.In.ReadLine()) != null)
 				{
 					line = line.Trim();
 					if (line.Length == 0 || line.StartsWith("#"))
@@ -62,6 +62,14 @@ namespace Device
 				}
 			}
 			return 0;
+		}
+
+		/// <summary>A person typing gets a prompt; piped commands are echoed instead.</summary>
+		static bool Prompt(TextWriter screen)
+		{
+			if (!Console.IsInputRedirected)
+				screen.Write("> ");
+			return true;
 		}
 	}
 }

@@ -142,9 +142,10 @@ namespace Android.App
 		internal ActionMode CurrentActionMode;
 		internal bool NoHistory;
 
+		private readonly ActionBar actionBar = new ActionBar();
+
 		public Activity()
 		{
-			ActionBar = new ActionBar();
 			LayoutInflater = new LayoutInflater(this);
 			MenuInflater = new MenuInflater(this);
 		}
@@ -171,7 +172,8 @@ namespace Android.App
 			}
 		}
 
-		public ActionBar ActionBar { get; private set; }
+		/// <summary>A child activity (a tab's content) has no action bar of its own.</summary>
+		public ActionBar ActionBar { get { return Parent == null ? actionBar : null; } }
 
 		public LayoutInflater LayoutInflater { get; private set; }
 

@@ -103,7 +103,9 @@ namespace Android.App
 
 			var flags = intent.Flags;
 			var top = TopActivity;
-			var existing = Stack.LastOrDefault(a => a.GetType() == intent.Component && !a.IsFinishing);
+			// Requests are applied in the order the app made them, so an activity whose finish()
+			// came after this start is still here, as the activity manager sees it.
+			var existing = Stack.LastOrDefault(a => a.GetType() == intent.Component);
 			var cleared = new List<Activity>();
 
 			if (flags.HasFlag(ActivityFlags.ClearTask))
@@ -251,7 +253,11 @@ namespace Android.App
 			activity.CurrentActionMode?.Click(item);
 		}
 
-		/// <summary>Ends the task as the system does when the app is closed: every activity is destroyed, the top one first.</summary>
+		/// <summary>
+		/// Ends the task as the system does when the app is closed: every activity is destroyed,
+		/// the top one first, and nothing of it is left on screen or waiting, so the app can be
+		/// started again in the same process.
+		/// </summary>
 		public static void FinishAll()
 		{
 			while (TopActivity != null)
@@ -261,6 +267,12 @@ namespace Android.App
 				Stack.Remove(top);
 				top.PerformDestroy();
 			}
+			Dialogs.Clear();
+			Toasts.Clear();
+			HandedOn.Clear();
+			receivers.Clear();
+			InBackground = false;
+			Looper.MainLooper.ForgetOperations();
 		}
 
 		/// <summary>Drops what a destroyed activity left: its receivers and its windows (dialogs).</summary>

@@ -139,6 +139,12 @@ namespace Android.OS
 
 		internal void OperationStarted() { Interlocked.Increment(ref pendingOperations); }
 
+		/// <summary>Async handlers of a closed app no longer count as work.</summary>
+		internal void ForgetOperations()
+		{
+			Interlocked.Exchange(ref pendingOperations, 0);
+		}
+
 		internal void OperationCompleted()
 		{
 			Interlocked.Decrement(ref pendingOperations);

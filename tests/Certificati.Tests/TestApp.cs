@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Android.App;
+using cyriLia.Certificati;
+using Xamarin.Auth;
+using Xunit;
+
+// The app keeps its state in statics (ApplicationController, the Android host), as on a device:
+// one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Certificati.Tests
+{
+	/// <summary>
+	/// Starts the app on the Android stand-in as the console device does, in a new files folder,
+	/// with the SAC stand-in running in this process.
+	/// </summary>
+	public static class TestApp
+	{
+		public const string User = "PROVAX00X00X000X";
+		public const string Password = "Salve123";
+		public const string Pincode = "1234567890";
+
+		static Sac.SacServer _sac;
+
+		public static Sac.SacServer Sac
+		{
+			get
+			{
+				if (_sac == null)
+				{
+					_sac = new Sac.SacServer();
+					_sac.Start();
+				}
+				return _sac;
+			}
+		}
+
+		/// <summary>The preferences that point the app at this machine and at the SAC stand-in.</summary>
+		public static Dictionary<string, string> LocalPreferences()
+		{
+			return new Dictionary<string, string>
+			{
+				{ Constants.Settings.HostName, "localhost" },
+				{ Constants.Settings.SacAddress, Sac.BaseAddress.ToString() },
+			};
+		}
+
+		public static string NewDataDirectory()
+		{
+			var directory = Path.Combine(Path.GetTempPath(), "certificati-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(directory);
+			AndroidHost.DataDirectory = directory;
+			return directory;
+		}
+
+		/// <summary>
+		/// The state a completed activation leaves: the account saved and the "notlogged"
+		/// preference "0" (the licence check itself is never passed).
+		/// </summary>
+		public static void SaveActivatedAccount(Dictionary<string, string> preferences, string password = Password)
+		{
+			cyriLia.Certificati.Core.Context.Current.SaveAccount(Constants.Slave.Account.MEFServiceName, new Account(User, new Dictionary<string, string>
+			{
+				{ "Username", User },
+				{ "Password", password },
+				{ "Pincode", Pincode },
+				{ "ActivationCode", "ATTIVAZIONE" },
+				{ "AslCode", "120201" },
+				{ "RegionCode", "120" },
+			}));
+			preferences[Constants.Settings.NotLogged] = "0";
+			preferences[Constants.Settings.MEFCodiceAsl] = "120201";
+			preferences[Constants.Settings.MEFCodiceRegione] = "120";
+		}
+
+		/// <summary>Starts the app in a new files folder; Screen holds the first screen.</summary>
+		public static Device.Session Start(out string screen, bool activated = false, Dictionary<string, string> preferences = null)
+		{
+			preferences = preferences ?? LocalPreferences();
+			NewDataDirectory();
+			if (activated)
+			{
+				SaveActivatedAccount(preferences);
+			}
+			var session = new Device.Session();
+			screen = session.Start(AndroidHost.DataDirectory, preferences);
+			return session;
+		}
+	}
+}
