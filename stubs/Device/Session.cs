@@ -491,6 +491,17 @@ namespace Device
 				return;
 			if (view is SearchView)
 				return;
+			// A named container whose content has no ids (rows the code adds) shows its rows' texts.
+			if (name != null && view is ViewGroup rows && !Descendants(view).Skip(1).Any(d => d.Id != 0 && idNames.ContainsKey(d.Id)))
+			{
+				for (int i = 0; i < rows.ChildCount; i++)
+				{
+					var texts = Texts(rows.GetChildAt(i)).Where(t => t.Length > 0).Select(Quote).ToArray();
+					if (texts.Length > 0)
+						text.AppendLine(indent + "[" + name + ":" + i + "] " + string.Join(" | ", texts));
+				}
+				return;
+			}
 			if (view is ViewGroup group)
 				for (int i = 0; i < group.ChildCount; i++)
 					RenderView(group.GetChildAt(i), text, indent);

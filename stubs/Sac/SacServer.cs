@@ -258,7 +258,11 @@ namespace Sac
                 StartDate = start,
                 EndDate = end,
                 Visit = Value(malattia, "visita"),
-                Type = Value(malattia, "tipoCertificato")
+                Type = Value(malattia, "tipoCertificato"),
+                Diagnosis = Value(malattia, "noteDiagnosi"),
+                Worked = Value(malattia, "giornataLavorata"),
+                Trauma = Value(malattia, "trauma"),
+                Facilitation = Value(malattia, "agevolazioni")
             };
             lock (_lock)
             {
@@ -319,6 +323,17 @@ namespace Sac
                     new XElement("dataRicezione", received)));
         }
 
+        /// <summary>
+        /// The certificates received for a worker's tax code, as kept, to look at what reached the SAC.
+        /// </summary>
+        public IReadOnlyList<Certificate> Received(string worker)
+        {
+            lock (_lock)
+            {
+                return _certificates.TryGetValue(worker, out var list) ? list.ToArray() : new Certificate[0];
+            }
+        }
+
         IEnumerable<Certificate> CertificatesOf(string worker, Doctor doctor)
         {
             return _certificates.TryGetValue(worker, out var list) ? list.Where(c => c.Doctor == doctor.User) : Enumerable.Empty<Certificate>();
@@ -329,19 +344,12 @@ namespace Sac
             var records = new XElement("arrayRecordAssistitiOut");
             foreach (var p in doctor.Patients)
             {
+                // The record carries what the app reads from it (Patient.LoadFromXml): the tax code
+                // and the name; the app decodes the birth date from the tax code.
                 records.Add(new XElement("ElencoAssistitiRecord",
                     new XElement("codFiscAss", p.TaxCode),
                     new XElement("cognome", p.Surname),
-                    new XElement("nome", p.Name),
-                    new XElement("dataNascita", p.BirthDate),
-                    new XElement("comuneNascita", p.BirthPlace),
-                    new XElement("indirizzoResidenza", p.Address),
-                    new XElement("capResidenza", p.PostalCode),
-                    new XElement("comuneResidenza", p.City),
-                    new XElement("provinciaResidenza", p.Province),
-                    new XElement("telefonoFisso", p.HomePhone),
-                    new XElement("telefonoCellulare", p.MobilePhone),
-                    new XElement("email", p.Email)));
+                    new XElement("nome", p.Name)));
             }
             return new XElement(Assistiti + "visualizzaElencoAssistitiResponse",
                 new XElement("visualizzaElencoAssistitiReturn", records));
@@ -404,7 +412,7 @@ namespace Sac
             context.Response.Close();
         }
 
-        class Certificate
+        public class Certificate
         {
             public string Id;
             public string Doctor;
@@ -414,6 +422,10 @@ namespace Sac
             public DateTime EndDate;
             public string Visit;
             public string Type;
+            public string Diagnosis;
+            public string Worked;
+            public string Trauma;
+            public string Facilitation;
             public string CancelId;
         }
     }

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using Android.App;
 using cyriLia.Certificati;
+using cyriLia.Certificati.Droid;
 using Xamarin.Auth;
 using Xunit;
 
@@ -75,6 +78,17 @@ namespace Certificati.Tests
 			preferences[Constants.Settings.MEFCodiceRegione] = "120";
 		}
 
+		/// <summary>
+		/// Clears what the app keeps in statics for the life of its process, as a new process
+		/// starts: the controller's Global, the workflow's foreground counts, the time away.
+		/// </summary>
+		static void NewProcess()
+		{
+			ApplicationController.Current.Global.Clear();
+			cyriLiaApplication.workflow = new AndroidApplicationWorkflow();
+			((Stopwatch)typeof(AccessCodeHandler).GetField("watcher", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Reset();
+		}
+
 		/// <summary>Starts the app in a new files folder; Screen holds the first screen.</summary>
 		public static Device.Session Start(out string screen, bool activated = false, Dictionary<string, string> preferences = null)
 		{
@@ -84,8 +98,15 @@ namespace Certificati.Tests
 			{
 				SaveActivatedAccount(preferences);
 			}
+			return Restart(out screen, preferences);
+		}
+
+		/// <summary>Starts the app again, as a new process, in the same files folder.</summary>
+		public static Device.Session Restart(out string screen, Dictionary<string, string> preferences = null)
+		{
+			NewProcess();
 			var session = new Device.Session();
-			screen = session.Start(AndroidHost.DataDirectory, preferences);
+			screen = session.Start(AndroidHost.DataDirectory, preferences ?? LocalPreferences());
 			return session;
 		}
 	}

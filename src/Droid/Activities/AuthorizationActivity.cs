@@ -116,9 +116,8 @@ namespace cyriLia.Certificati.Droid.Activities
             if (ViewModel.IsValidationFailed)
             {
                 ViewModel.ErrorMessage = ViewModel.ValidationMessage;
-                // This uses the platform's cached ShowDialog path, not ShowCustomDialog, so
-                // OnBeforeErrorHandling and OnAfterErrorHandling do not run here.
-                ShowDialog(ShowError);
+                // A new dialog each time, so each failed check shows its own message.
+                ShowCustomDialog(ShowError);
             }
         }
 

@@ -19,7 +19,7 @@ namespace cyriLia.Certificati.Droid.Activities
 
 			// This screen never starts, so the workflow would keep it as its current activity and
 			// the access code asked by the next screen would report back here instead of there.
-			(ApplicationController.Current.GetService<IApplicationWorkflow>() as AndroidApplicationWorkflow).CurrentActivity = null;
+			cyriLiaApplication.workflow.CurrentActivity = null;
 		}
 	}
 }

@@ -101,8 +101,8 @@ namespace cyriLia.Certificati.Droid.Activities
 
         /// <summary>
         /// Fills every section from ViewModel.Patient and hides the sections that have nothing to
-        /// show. It runs both on Patient change and on every OnPostResume, and the phone and
-        /// exemption rows are appended each time without clearing the containers.
+        /// show. It runs both on Patient change and on every OnPostResume, so the phone and
+        /// exemption rows are cleared before they are added again.
         /// </summary>
         void ConfigureView()
         {
@@ -122,6 +122,9 @@ namespace cyriLia.Certificati.Droid.Activities
             // The address block is hidden when DisplayAddress gave an empty string, so an
             // address-less patient shows no tappable map row.
             AddressSection.Visibility = (IndirizzoEditView.Text.Length > 0 ? ViewStates.Visible : ViewStates.Gone);
+
+            PhoneSectionContainer.RemoveAllViews();
+            ExemptionSectionContainer.RemoveAllViews();
 
             //fill patient phones
             if (ViewModel.Phones.Any())
