@@ -51,6 +51,7 @@ namespace Android.App
 		static AndroidHost()
 		{
 			Looper.WaitingForUser = () => Dialogs.Any(d => !(d is ProgressDialog));
+			Looper.ShowingProgress = () => Dialogs.Any(d => d is ProgressDialog);
 		}
 
 		public static Looper MainLooper { get { return Looper.MainLooper; } }

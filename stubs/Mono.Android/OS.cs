@@ -158,6 +158,9 @@ namespace Android.OS
 		/// </summary>
 		public static Func<bool> WaitingForUser;
 
+		/// <summary>Set by the host: true while a progress dialog shows that the app is working.</summary>
+		public static Func<bool> ShowingProgress;
+
 		private const int StalledMillis = 2000;
 
 		/// <summary>
@@ -188,6 +191,11 @@ namespace Android.OS
 					quiet = !running && quietFor >= quietMillis && !queue.Exists(m => m.Due <= now + 1000);
 				}
 				if (!quiet)
+					continue;
+				// A person waits while a progress dialog is on screen.
+				var loading = false;
+				Send(() => loading = ShowingProgress != null && ShowingProgress(), true);
+				if (loading)
 					continue;
 				// An async handler still running keeps the app busy, unless the app waits for the
 				// user or nothing has happened for a while (a handler left waiting for good).
