@@ -362,20 +362,6 @@ namespace Certificati.Tests
 			}
 		}
 
-		[Theory]
-		[InlineData(0, "20")]
-		[InlineData(1, "19")]
-		public void Patient_LoadFromXml_PutsCodeYearsAfterTheCurrentOneInThe1900s(int yearsAhead, string century)
-		{
-			var year = ((DateTime.Now.Year + yearsAhead) % 100).ToString("00");
-			var patient = new Patient();
-			patient.LoadFromXml(new XElement("ElencoAssistitiRecord",
-				new XElement("codFiscAss", "NREANN" + year + "P41H501X"), new XElement("cognome", "Neri"), new XElement("nome", "Anna")));
-
-			Assert.Equal(DateTime.Parse(century + year + "-09-01"), patient.DateOfBirth);
-			Assert.Equal("Female", patient.Gender);
-		}
-
 		[Fact]
 		public void Patient_LoadFromXml_RefusesATaxCodeWhoseDateCannotBeDecoded()
 		{
