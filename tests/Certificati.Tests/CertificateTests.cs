@@ -32,14 +32,8 @@ namespace Certificati.Tests
 		/// <summary>Sets the access code, waits for the synced patients and opens the patient's sent list.</summary>
 		static Device.Session OpenSentList(string patient, out string screen)
 		{
-			var session = TestApp.Start(out screen, activated: true);
-			session.Run("type TitleValueBlock1 123456");
-			session.Run("type TitleValueBlock2 123456");
-			session.Run("tap conferma");
-			screen = Until(session, "\"" + patient + "\"");
-			Assert.Contains("\"" + patient + "\"", screen);
-			var row = Regex.Match(screen, @"\[patientsListView:(\d+)\] """ + patient + "\"").Groups[1].Value;
-			session.Run("item patientsListView " + row);
+			var session = TestApp.StartAtPatients(out screen);
+			TestApp.OpenPatient(session, screen, patient);
 			screen = session.Run("tap DisplaySicknessNotesButton");
 			return session;
 		}
@@ -47,10 +41,7 @@ namespace Certificati.Tests
 		/// <summary>The screen once it shows the text, for work the app runs off the main looper.</summary>
 		static string Until(Device.Session session, string text)
 		{
-			var screen = session.Run("");
-			for (var i = 0; i < 50 && !screen.Contains(text); i++)
-				screen = session.Run("wait 0.1");
-			return screen;
+			return TestApp.WaitFor(session, session.Run(""), text);
 		}
 
 		/// <summary>Sets the residence in Edit patient, opened from the worker data block, and saves it.</summary>

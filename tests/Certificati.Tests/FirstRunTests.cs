@@ -5,6 +5,7 @@ using cyriLia.Certificati;
 using cyriLia.Certificati.Core;
 using Xamarin.Auth;
 using Xunit;
+using static Certificati.Tests.TestApp;
 
 namespace Certificati.Tests
 {
@@ -22,24 +23,6 @@ namespace Certificati.Tests
 		static string Setting(string name)
 		{
 			return ApplicationController.Current.Settings.Get(name);
-		}
-
-		/// <summary>Runs the commands in turn and returns the last screen.</summary>
-		static string Run(Device.Session session, params string[] commands)
-		{
-			string screen = null;
-			foreach (var command in commands)
-				screen = session.Run(command);
-			return screen;
-		}
-
-		/// <summary>An activated start that sets the access code "abcdef" and reaches the patients.</summary>
-		static Device.Session StartAtPatients(out string screen)
-		{
-			var session = TestApp.Start(out screen, activated: true);
-			screen = Run(session, "type TitleValueBlock1 abcdef", "type TitleValueBlock2 abcdef", "tap conferma");
-			Assert.StartsWith("-- Pazienti [PatientsActivity]", screen);
-			return session;
 		}
 
 		// Jobs

@@ -12,6 +12,7 @@ using cyriLia.Certificati.Droid;
 using cyriLia.Certificati.Droid.Activities;
 using cyriLia.Certificati.Shared;
 using Xunit;
+using static Certificati.Tests.TestApp;
 
 namespace Certificati.Tests
 {
@@ -29,51 +30,6 @@ namespace Certificati.Tests
 			"\"Bianchi Laura\" | \"01/08/1985\"", "\"Esposito Giuseppe\" | \"15/03/1962\"", "\"Ferrari Giulia\" | \"23/11/1990\"",
 			"\"Marino Chiara\" | \"07/02/1995\"", "\"Romano Francesco\" | \"09/06/1978\"", "\"Rossi Mario\" | \"01/01/1970\"",
 		};
-
-		/// <summary>Runs the commands in turn and returns the last screen.</summary>
-		static string Run(Device.Session session, params string[] commands)
-		{
-			string screen = null;
-			foreach (var command in commands)
-				screen = session.Run(command);
-			return screen;
-		}
-
-		static string[] Rows(string screen)
-		{
-			return Regex.Matches(screen, @"^\[patientsListView:\d+\] (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value.TrimEnd()).ToArray();
-		}
-
-		/// <summary>Waits for the list to show the given number of rows and returns the screen.</summary>
-		static string WaitForRows(Device.Session session, string screen, int count)
-		{
-			for (var i = 0; i < 100 && Rows(screen).Length != count; i++)
-				screen = session.Run("wait 0.1");
-			return screen;
-		}
-
-		/// <summary>Waits for the screen to show the text (a sync runs in the background) and returns it.</summary>
-		static string WaitFor(Device.Session session, string screen, string text)
-		{
-			for (var i = 0; i < 100 && !screen.Contains(text); i++)
-				screen = session.Run("wait 0.1");
-			return screen;
-		}
-
-		/// <summary>An activated start that sets the access code "123456" and waits for the synced list.</summary>
-		static Device.Session StartAtPatients(out string screen)
-		{
-			var session = TestApp.Start(out screen, activated: true);
-			screen = WaitForRows(session, Run(session, "type TitleValueBlock1 123456", "type TitleValueBlock2 123456", "tap conferma"), 6);
-			Assert.StartsWith("-- Pazienti [PatientsActivity]", screen);
-			return session;
-		}
-
-		static string OpenPatient(Device.Session session, string screen, string name)
-		{
-			var row = Regex.Match(screen, @"\[patientsListView:(\d+)\] """ + name + "\"").Groups[1].Value;
-			return session.Run("item patientsListView " + row);
-		}
 
 		// Jobs
 

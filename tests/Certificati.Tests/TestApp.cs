@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Android.App;
 using cyriLia.Certificati;
 using cyriLia.Certificati.Droid;
@@ -108,6 +110,56 @@ namespace Certificati.Tests
 			var session = new Device.Session();
 			screen = session.Start(AndroidHost.DataDirectory, preferences ?? LocalPreferences());
 			return session;
+		}
+		/// <summary>Runs the commands in turn and returns the last screen.</summary>
+		public static string Run(Device.Session session, params string[] commands)
+		{
+			string screen = null;
+			foreach (var command in commands)
+				screen = session.Run(command);
+			return screen;
+		}
+
+		/// <summary>The rows of the patients list on the screen.</summary>
+		public static string[] Rows(string screen)
+		{
+			return Regex.Matches(screen, @"^\[patientsListView:\d+\] (.*)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value.TrimEnd()).ToArray();
+		}
+
+		/// <summary>
+		/// Waits until the screen passes the check, for work the app runs off the main looper (a
+		/// sync, a SAC call), and returns it.
+		/// </summary>
+		public static string WaitFor(Device.Session session, string screen, Func<string, bool> shown)
+		{
+			for (var i = 0; i < 50 && !shown(screen); i++)
+				screen = session.Run("wait 0.1");
+			return screen;
+		}
+
+		public static string WaitFor(Device.Session session, string screen, string text)
+		{
+			return WaitFor(session, screen, s => s.Contains(text));
+		}
+
+		public static string WaitForRows(Device.Session session, string screen, int count)
+		{
+			return WaitFor(session, screen, s => Rows(s).Length == count);
+		}
+
+		/// <summary>An activated start that sets the access code "123456" and waits for the synced list.</summary>
+		public static Device.Session StartAtPatients(out string screen)
+		{
+			var session = Start(out screen, activated: true);
+			screen = WaitForRows(session, Run(session, "type TitleValueBlock1 123456", "type TitleValueBlock2 123456", "tap conferma"), 6);
+			Assert.StartsWith("-- Pazienti [PatientsActivity]", screen);
+			return session;
+		}
+
+		public static string OpenPatient(Device.Session session, string screen, string name)
+		{
+			var row = Regex.Match(screen, @"\[patientsListView:(\d+)\] """ + name + "\"").Groups[1].Value;
+			return session.Run("item patientsListView " + row);
 		}
 	}
 }
