@@ -188,8 +188,8 @@ namespace cyriLia.Certificati
 				Directory.CreateDirectory(dbDirectory);
 			}
 
-			var input = Application.Context.Assets.Open(databaseName);
-			var output = new FileStream(databasePath, FileMode.OpenOrCreate);
+			using var input = Application.Context.Assets.Open(databaseName);
+			using var output = new FileStream(databasePath, FileMode.OpenOrCreate);
 
 			int bufferLenght = 1024;
 			byte[] buffer = new byte[bufferLenght];

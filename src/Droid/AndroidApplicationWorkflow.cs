@@ -30,7 +30,7 @@ namespace cyriLia.Certificati.Droid
 
 		public void RunOnMainThread(Action action)
 		{
-			new Handler().PostDelayed(action, 500);
+			new Handler(Looper.MainLooper).Post(action);
 		}
 
 		private void Debug(Activity activity, string state)
@@ -75,7 +75,6 @@ namespace cyriLia.Certificati.Droid
 
 		public void OnActivityResumed(Activity activity)
 		{
-			resumed++;
 			Debug(activity, "RESUMED (" + resumed + ")");
 			
 			activityStack.Push(activity);
@@ -90,6 +89,9 @@ namespace cyriLia.Certificati.Droid
 
 		public void OnActivityStarted(Activity activity)
 		{
+			// Counted at start, so that each stop has its start (a pause and resume alone
+			// changes nothing).
+			resumed++;
 			Debug(activity, "STARTED");
 			CurrentActivity = activity;
 		}
@@ -310,7 +312,7 @@ namespace cyriLia.Certificati.Droid
 				intent.SetType("message/rfc822");
 			}
 			else if(Pages.Identifiers.Map == identifier) {
-				var googleNavURI = Android.Net.Uri.Parse(string.Format("geo:0,0?q=" + arguments["map_address"].ToString()));
+				var googleNavURI = Android.Net.Uri.Parse("geo:0,0?q=" + Android.Net.Uri.Encode(arguments["map_address"].ToString()));
 				intent = new Intent(Intent.ActionView,googleNavURI); 
 			}
 			else if (Pages.Identifiers.Phone == identifier) {

@@ -49,7 +49,7 @@ namespace cyriLia.Certificati.Droid
 		
 		public void CopyTo(Array array, int index) {
 			Array sourceArray = Array.CreateInstance(typeof(T), items.Count);
-			items.ForEach(i => { sourceArray.SetValue(i, items.IndexOf(i)); });
+			for (int i = 0; i < items.Count; i++) { sourceArray.SetValue(items[i], i); }
 			Array.Copy(sourceArray, 0, array, index, items.Count);
 		}
 		

@@ -71,7 +71,7 @@ namespace cyriLia.Certificati.Shared
 
                 DAL<PatientExemption>.Save(sogeiClient.ElencoEsenti(Practitioner).ToArray());
 
-                lastSyncDateSetting.Value = DateTime.Now.ToString();
+                lastSyncDateSetting.Value = DateTime.Now.ToString(Constants.DateTimeFormat);
                 db.InsertOrReplace(lastSyncDateSetting);
 
 

@@ -82,7 +82,14 @@ namespace Android.Content
 
 		public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
 		{
-			AndroidHost.RegisterReceiver(this, receiver, filter);
+			AndroidHost.RegisterReceiver(this, receiver, filter, null);
+			return null;
+		}
+
+		/// <summary>Only broadcasts from senders that hold broadcastPermission reach the receiver.</summary>
+		public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter, string broadcastPermission, Android.OS.Handler scheduler)
+		{
+			AndroidHost.RegisterReceiver(this, receiver, filter, broadcastPermission);
 			return null;
 		}
 
@@ -145,6 +152,12 @@ namespace Android.Content
 		public Android.Net.Uri Data { get; set; }
 
 		public string DataString { get { return Data?.ToString(); } }
+
+		public Intent SetData(Android.Net.Uri data)
+		{
+			Data = data;
+			return this;
+		}
 
 		public string Type { get; private set; }
 
@@ -386,6 +399,7 @@ namespace Android.Content.PM
 		public string VersionName;
 		public int VersionCode;
 		public string Label;
+		public string[] Permissions;
 
 		public static Manifest Current
 		{
@@ -402,6 +416,7 @@ namespace Android.Content.PM
 						VersionName = (string)root.Attribute(android + "versionName"),
 						VersionCode = int.Parse((string)root.Attribute(android + "versionCode") ?? "0"),
 						Label = ResourceTable.ResolveText((string)application?.Attribute(android + "label")),
+						Permissions = root.Elements("uses-permission").Select(p => (string)p.Attribute(android + "name")).ToArray(),
 					};
 				}
 				return current;

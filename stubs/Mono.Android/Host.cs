@@ -18,6 +18,7 @@ namespace Android.App
 			public Context Owner;
 			public BroadcastReceiver Receiver;
 			public IntentFilter Filter;
+			public string Permission;
 		}
 
 		private static readonly List<Registration> receivers = new List<Registration>();
@@ -283,10 +284,10 @@ namespace Android.App
 			Dialogs.RemoveAll(d => d.Context == activity);
 		}
 
-		internal static void RegisterReceiver(Context owner, BroadcastReceiver receiver, IntentFilter filter)
+		internal static void RegisterReceiver(Context owner, BroadcastReceiver receiver, IntentFilter filter, string permission)
 		{
 			receivers.RemoveAll(r => r.Receiver == receiver);
-			receivers.Add(new Registration { Owner = owner, Receiver = receiver, Filter = filter });
+			receivers.Add(new Registration { Owner = owner, Receiver = receiver, Filter = filter, Permission = permission });
 		}
 
 		internal static void UnregisterReceiver(BroadcastReceiver receiver)
@@ -295,10 +296,14 @@ namespace Android.App
 				throw new ArgumentException("Receiver not registered: " + receiver);
 		}
 
-		/// <summary>Delivered after the current message to the receivers whose filter has the action.</summary>
+		/// <summary>
+		/// Delivered after the current message to the receivers whose filter has the action and
+		/// whose permission, if any, the app (the only sender here) asks for in its manifest.
+		/// </summary>
 		internal static void SendBroadcast(Intent intent)
 		{
-			var targets = receivers.Where(r => r.Filter.HasAction(intent.Action)).ToList();
+			var targets = receivers.Where(r => r.Filter.HasAction(intent.Action)
+				&& (r.Permission == null || Android.Content.PM.Manifest.Current.Permissions.Contains(r.Permission))).ToList();
 			Post(() => {
 				foreach (var target in targets)
 					if (receivers.Contains(target))

@@ -172,6 +172,17 @@ namespace Android.Net
 			return new Uri(uriString);
 		}
 
+		/// <summary>Percent-encodes the UTF-8 bytes of all but letters, digits and _-!.~'()*.</summary>
+		public static string Encode(string s)
+		{
+			if (s == null)
+				return null;
+			var encoded = new System.Text.StringBuilder();
+			foreach (var b in System.Text.Encoding.UTF8.GetBytes(s))
+				encoded.Append(char.IsAsciiLetterOrDigit((char)b) || "_-!.~'()*".IndexOf((char)b) >= 0 ? ((char)b).ToString() : "%" + b.ToString("X2"));
+			return encoded.ToString();
+		}
+
 		public override string ToString()
 		{
 			return text;

@@ -105,7 +105,7 @@ namespace Certificati.Tests
 				screen = session.Run("item ProblemListView 0");
 				Assert.Matches(@"\[ProblemBlock\] LinearDetailBlock ""Problema \(ICD-9\) \| 487\.\d Influenza", screen);
 				Assert.Contains("[DiagnosisEditView] EditText \"Influenza", screen);
-				session.Run("type DiagnosisEditView Influenza stagionale");
+				session.Run("type DiagnosisEditView Influenza stagionale & febbre <38>");
 
 				// The synced patient has no residence: the send is refused until Edit patient sets it.
 				session.Run("menu action_send");
@@ -148,7 +148,7 @@ namespace Certificati.Tests
 				Assert.Equal(DateTime.Today, sent.StartDate);
 				Assert.Equal(DateTime.Today.AddDays(3), sent.EndDate);
 				Assert.Equal("C", sent.Type);
-				Assert.Equal("Influenza stagionale", sent.Diagnosis);
+				Assert.Equal("Influenza stagionale & febbre <38>", sent.Diagnosis);
 				Assert.Equal("true", sent.Worked);
 				Assert.Equal("true", sent.Trauma);
 				Assert.Equal("T", sent.Facilitation);
@@ -187,10 +187,12 @@ namespace Certificati.Tests
 		public void SentList_ListsFromTheSac_RefreshesSelectsAndCancels_AndShowsARefusal()
 		{
 			string screen;
-			var first = Send(Marino);
-			var second = Send(Marino);
-			using (var session = OpenSentList("Marino Chiara", out screen))
+			using (var session = TestApp.StartAtPatients(out screen))
 			{
+				var first = Send(Marino);
+				var second = Send(Marino);
+				TestApp.OpenPatient(session, screen, "Marino Chiara");
+				session.Run("tap DisplaySicknessNotesButton");
 				screen = Until(session, "con protocollo " + second);
 				Assert.Contains("con protocollo " + first + "\"", screen);
 				Assert.Contains("con protocollo " + second + "\"", screen);
@@ -298,6 +300,11 @@ namespace Certificati.Tests
 			Assert.Same(open, model.SelectedSicknessNote);
 			Assert.True(model.EnableCancel);
 			Assert.True(model.EnableReply);
+			// In Edit mode cancel and reply follow the selection.
+			model.SelectedSicknessNote = null;
+			Assert.False(model.EnableCancel);
+			model.SelectedSicknessNote = open;
+			Assert.True(model.EnableCancel);
 
 			model.CurrentView = SicknessNoteSentViewModel.SentViewType.FromDevice;
 			Assert.Null((object)model.SelectedSicknessNote);
@@ -310,6 +317,30 @@ namespace Certificati.Tests
 			model.ViewMode = SicknessNoteSentViewModel.SentViewMode.View;
 			Assert.Null((object)model.SelectedSicknessNote);
 			Assert.False(model.EnableCancel);
+		}
+
+		[Fact]
+		public void SentList_AListLoadedForOneView_IsKeptForIt_WhenTheViewChangesMeanwhile()
+		{
+			string screen;
+			using (TestApp.Start(out screen))
+			{
+				var model = new SicknessNoteSentViewModel { Patient = Worker(Marino) };
+				AndroidHost.MainLooper.Send(() => {
+					model.LoadAsync();
+					model.CurrentView = SicknessNoteSentViewModel.SentViewType.FromMEF;
+				});
+				for (var i = 0; i < 100 && model.IsLoading != false; i++)
+					System.Threading.Thread.Sleep(50);
+
+				AndroidHost.MainLooper.Send(() => {
+					// The device's list is not shown in the MEF view, but kept for the device view.
+					Assert.Null(model.SicknessNotes);
+					model.CurrentView = SicknessNoteSentViewModel.SentViewType.FromDevice;
+					model.LoadAsync();
+					Assert.NotNull(model.SicknessNotes);
+				});
+			}
 		}
 
 		[Fact]

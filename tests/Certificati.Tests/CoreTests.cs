@@ -117,6 +117,8 @@ namespace Certificati.Tests
 			Assert.Equal("201", exemption.CodiceAsl);
 			Assert.Equal("120", exemption.CodiceRegione);
 			Assert.Equal("", exemption.DescrizioneEsenzione);
+			Assert.Equal(new DateTime(2026, 4, 1), exemption.DataDa);
+			Assert.Equal(new DateTime(2027, 3, 31), exemption.DataA);
 		}
 	}
 }

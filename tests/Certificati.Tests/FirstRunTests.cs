@@ -99,6 +99,18 @@ namespace Certificati.Tests
 				Assert.DoesNotContain("Autenticazione", screen);
 				Assert.StartsWith("-- Certificati [AuthorizationActivity]", screen);
 				Assert.Null(MefAccount);
+
+				// The checks run off the main thread: the save returns at once, its message showing.
+				session.Run("press OK");
+				var model = ((cyriLia.Certificati.Droid.Activities.AuthorizationActivity)AndroidHost.TopActivity).ViewModel;
+				System.Threading.Tasks.Task save = null;
+				AndroidHost.MainLooper.Send(() => {
+					save = model.SaveAsync();
+					Assert.False(save.IsCompleted);
+					Assert.True(model.IsLoading);
+					Assert.Equal("Verifica credenziali in corso", model.LoadingMessage);
+				});
+				Assert.True(save.Wait(30000));
 				Cache.Patients = null;
 			}
 		}

@@ -85,6 +85,11 @@ namespace Certificati.Tests
 			string screen;
 			using (var session = StartAtPatients(out screen))
 			{
+				// Covered by a see-through screen: paused and resumed, never stopped.
+				AndroidHost.MainLooper.Send(() => {
+					cyriLiaApplication.workflow.OnActivityPaused(AndroidHost.TopActivity);
+					cyriLiaApplication.workflow.OnActivityResumed(AndroidHost.TopActivity);
+				});
 				Assert.StartsWith("-- Pazienti [PatientsActivity]", Run(session, "home", "wait 1", "resume"));
 
 				screen = Run(session, "home", "wait 31", "resume");
@@ -105,6 +110,9 @@ namespace Certificati.Tests
 				Assert.Equal(new[] { "B", "E", "F", "M", "R" }, list.ViewModel.GroupedPatients.Select(g => g.Key).ToArray());
 				Assert.Equal(new[] { "RMNFNC78H09H501U:E03", "SPSGPP62C15F839R:E02" },
 					ConnectionProvider.Get(Databases.AppData).Table<PatientExemption>().ToList().Select(e => e.Id).OrderBy(id => id).ToArray());
+				// The sync date is stored in the format the app reads its dates with.
+				DateTime.ParseExact(ConnectionProvider.Get(Databases.AppData).Find<GlobalSettings>(gs => gs.Key == "LastSyncDate").Value,
+					Constants.DateTimeFormat, System.Globalization.CultureInfo.InvariantCulture);
 
 				// Surname or name, any case, nearest match first.
 				Assert.Equal(new[] { "\"Marino Chiara\" | \"07/02/1995\"", "\"Ferrari Giulia\" | \"23/11/1990\"", "\"Rossi Mario\" | \"01/01/1970\"" },
@@ -170,7 +178,7 @@ namespace Certificati.Tests
 				Assert.Contains("[EmailLabel] TextView \"f.romano@example.it\"", screen);
 
 				Assert.Contains("dialog: \"Azione\" \"Aprire la mappa?\"", Run(session, "tap tvAddress"));
-				Assert.Contains("handed on: android.intent.action.VIEW geo:0,0?q=Via Nomentana 222, Roma, 00100, RM", Run(session, "press Si"));
+				Assert.Contains("handed on: android.intent.action.VIEW geo:0,0?q=Via%20Nomentana%20222%2C%20Roma%2C%2000100%2C%20RM", Run(session, "press Si"));
 				Assert.Contains("dialog: \"Azione\" \"Avviare la chiamata?\"", Run(session, "tap phoneType"));
 				Assert.Contains("handed on: android.intent.action.DIAL tel:0670451234", Run(session, "press Si"));
 				Assert.Contains("handed on: android.intent.action.SEND type=message/rfc822 android.intent.extra.EMAIL=f.romano@example.it", Run(session, "tap EmailLabel"));

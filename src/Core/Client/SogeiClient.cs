@@ -229,10 +229,11 @@ namespace cyriLia.Certificati.Core.Client
             // The worker's tax code is encrypted like the pincode before it goes into the XML.
             var encryptedTaxCode = SecUtil.Encrypt(request.Patient.TaxCode);
 
-            var residenceAddress = request.Patient.ResidenceAddress;
-            var residencePostalCode = request.Patient.ResidencePostalCode;
-            var residenceCity = request.Patient.ResidenceCity;
-            var residenceProvince = request.Patient.ResidenceProvince;
+            // Patient text is escaped before it goes into the XML body.
+            var residenceAddress = System.Security.SecurityElement.Escape(request.Patient.ResidenceAddress);
+            var residencePostalCode = System.Security.SecurityElement.Escape(request.Patient.ResidencePostalCode);
+            var residenceCity = System.Security.SecurityElement.Escape(request.Patient.ResidenceCity);
+            var residenceProvince = System.Security.SecurityElement.Escape(request.Patient.ResidenceProvince);
 
             var releaseDate = request.SicknessNote.ReleaseDate.ToString(SogeiClient.DateTimeShortFormat);
             var startDate = request.SicknessNote.StartDate.ToString(SogeiClient.DateTimeShortFormat);
@@ -240,7 +241,7 @@ namespace cyriLia.Certificati.Core.Client
 
             var visitKind = request.SicknessNote.VisitKind;
             var typeNote = AdaptTypeNote(request.SicknessNote.TypeNote);
-            var detail = request.SicknessNote.DiagnosisNote;
+            var detail = System.Security.SecurityElement.Escape(request.SicknessNote.DiagnosisNote);
             // bool.ToString gives "True" or "False". Lowering it produces the XML schema booleans
             // "true" and "false".
             var workerWorked = request.SicknessNote.Worked.ToString().ToLower();
@@ -260,9 +261,9 @@ namespace cyriLia.Certificati.Core.Client
             if (!string.IsNullOrEmpty(request.Patient.AvailabilityAddress))
             {
                 reperibilitaXml = string.Format(SogeiTemplates.Reperibilita,
-                    request.Patient.AvailabilitySurname, request.Patient.AvailabilityAddress,
-                    request.Patient.AvailabilityPostalCode, request.Patient.AvailabilityCity,
-                    request.Patient.AvailabilityProvince);
+                    System.Security.SecurityElement.Escape(request.Patient.AvailabilitySurname), System.Security.SecurityElement.Escape(request.Patient.AvailabilityAddress),
+                    System.Security.SecurityElement.Escape(request.Patient.AvailabilityPostalCode), System.Security.SecurityElement.Escape(request.Patient.AvailabilityCity),
+                    System.Security.SecurityElement.Escape(request.Patient.AvailabilityProvince));
             }
             else
             {

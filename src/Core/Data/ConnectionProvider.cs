@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using Android.App;
 using SQLite;
 using cyriLia.Certificati.Core.Model;
@@ -92,12 +91,7 @@ namespace cyriLia.Certificati.Code.Data
 
             var clinicalRecords = Get(Databases.ClinicalRecords);
             clinicalRecords.CreateTable<SicknessNoteMEF>();
-
-            // SicknessNoteRete inherits the ProtocolId key besides its own Id key, and a table can
-            // have only one primary key: it is declared here with Id as the key.
-            var rete = clinicalRecords.GetMapping<SicknessNoteRete>();
-            clinicalRecords.Execute("CREATE TABLE IF NOT EXISTS \"SicknessNoteRete\" (" + string.Join(", ", rete.Columns.Select(c =>
-                "\"" + c.Name + "\" " + Orm.SqlType(c, clinicalRecords.StoreDateTimeAsTicks, clinicalRecords.StoreTimeSpanAsTicks) + (c == rete.PK ? " PRIMARY KEY NOT NULL" : ""))) + ")");
+            clinicalRecords.CreateTable<SicknessNoteRete>();
         }
     }
 }

@@ -70,10 +70,10 @@ namespace cyriLia.Certificati.Core.Model
             Id = CodiceFiscale + ":" + CodiceEsenzione;
 
             var xData_da = entry.Element(XName.Get("dataDa", ""));
-            DataDa = xData_da.HasElements ? DateTime.Parse(xData_da.Value) : (DateTime?)null;
+            DataDa = !string.IsNullOrEmpty(xData_da.Value) ? DateTime.Parse(xData_da.Value) : (DateTime?)null;
 
             var xData_a = entry.Element(XName.Get("dataA", ""));
-            DataA = xData_a.HasElements ? DateTime.Parse(xData_a.Value) : (DateTime?)null;
+            DataA = !string.IsNullOrEmpty(xData_a.Value) ? DateTime.Parse(xData_a.Value) : (DateTime?)null;
 
             // The description is reset on every load and is not taken from the XML.
             DescrizioneEsenzione = "";

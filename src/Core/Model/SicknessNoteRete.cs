@@ -12,6 +12,15 @@ namespace cyriLia.Certificati.Core.Model
 			set;
 		}
 
+		/// <summary>
+		/// Kept as a plain column here, so that Id is this table's only key.
+		/// </summary>
+		public new string ProtocolId
+		{
+			get { return base.ProtocolId; }
+			set { base.ProtocolId = value; }
+		}
+
 		public string Owner
 		{
 			get;

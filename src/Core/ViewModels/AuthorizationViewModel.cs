@@ -122,7 +122,7 @@ namespace cyriLia.Certificati.Core.ViewModels
                 return;
             }
 
-            if (string.IsNullOrEmpty(Pincode) || Pincode.Equals("username"))
+            if (string.IsNullOrEmpty(Pincode) || Pincode.Equals("pincode"))
             {
                 ValidationMessage = "Inserire un pincode valido";
                 IsValidationFailed = true;
@@ -155,7 +155,7 @@ namespace cyriLia.Certificati.Core.ViewModels
 
             var practitioner = Model.Practitioner.LoadFromAccount(account);
 
-            DoActivate(practitioner, account);
+            await DoActivate(practitioner, account);
            
             if (HasError != null && (bool)HasError)
             {
@@ -170,7 +170,7 @@ namespace cyriLia.Certificati.Core.ViewModels
         }
 
 
-        void DoActivate(Model.Practitioner practitioner, Account account)
+        async Task DoActivate(Model.Practitioner practitioner, Account account)
         {
             HasError = false;
             try
@@ -181,7 +181,8 @@ namespace cyriLia.Certificati.Core.ViewModels
 
                 SogeiClient sogeiClient = new SogeiClient(account);
               
-                var patients = sogeiClient.ElencoAssistiti(practitioner);
+                // The network calls run off the UI thread, so the loading messages show meanwhile.
+                var patients = await Task.Run(() => sogeiClient.ElencoAssistiti(practitioner));
 
                 Cache.Patients = patients;
 
@@ -200,15 +201,15 @@ namespace cyriLia.Certificati.Core.ViewModels
 
                 var bytes = Encoding.UTF8.GetBytes(request);
 
-                var requestStream = httpRequest.GetRequestStream();
+                var requestStream = await Task.Run(() => httpRequest.GetRequestStream());
 
                 requestStream.Write(bytes, 0, bytes.Length);
 
-                var webResponse = httpRequest.GetResponse();
+                var webResponse = await Task.Run(() => httpRequest.GetResponse());
 
                 var responseStream = webResponse.GetResponseStream();
 
-                var document = XDocument.Load(responseStream);
+                var document = await Task.Run(() => XDocument.Load(responseStream));
 
                 var el = document.Root.Descendants().FirstOrDefault(element =>
                 {

@@ -226,7 +226,7 @@ namespace cyriLia.Certificati.Core.ViewModels
             sicknessNote.VisitKind = "A";
             sicknessNote.TypeNote = TypeNote;
             sicknessNote.DiagnosisNote = DiagnosisNote;
-            sicknessNote.PatientRecord = Patient.RecordId;
+            sicknessNote.PatientRecord = Patient != null ? Patient.RecordId : null;
             sicknessNote.Owner = Context.Current.AccountFor(Constants.Slave.Account.MEFServiceName).Username;
             sicknessNote.Worked = GiornataLavorata;
             sicknessNote.Trauma = Trauma;

@@ -227,7 +227,7 @@ namespace cyriLia.Certificati.Core.ViewModels
                 return;
             }
 
-            if (string.IsNullOrEmpty(MEFPincode) || MEFPincode.Equals("username"))
+            if (string.IsNullOrEmpty(MEFPincode) || MEFPincode.Equals("pincode"))
             {
                 ShowError("Inserire un pincode valido");
                 return;

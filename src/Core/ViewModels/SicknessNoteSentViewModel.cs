@@ -87,6 +87,10 @@ namespace cyriLia.Certificati.Core.ViewModels
                 // The selection is cached under the current view, so it must be set after
                 // CurrentView, never before.
                 UpdateSelected();
+                // In Edit mode cancel and reply follow the selection (in View mode Refresh would
+                // clear it again).
+                if (ViewMode == SentViewMode.Edit)
+                    Refresh();
             }
         }
 
@@ -206,12 +210,16 @@ namespace cyriLia.Certificati.Core.ViewModels
 
             HasError = false;
 
+            // The list is kept for the view it was loaded for, even when the view changes
+            // meanwhile.
+            var view = CurrentView;
+
             // The worker runs off the UI thread; the continuation is scheduled on the calling
             // synchronization context so the completion handler can touch bound properties.
             Task.Factory
                 .StartNew(loadMethod, forceReload, System.Threading.Tasks.TaskCreationOptions.LongRunning)
                 .ContinueWith(
-                    InternalLoadCompleted,
+                    task => InternalLoadCompleted(task, view),
                     System.Threading.CancellationToken.None,
                     System.Threading.Tasks.TaskContinuationOptions.None,
                     System.Threading.Tasks.TaskScheduler.FromCurrentSynchronizationContext());
@@ -398,7 +406,7 @@ namespace cyriLia.Certificati.Core.ViewModels
         }
 
 
-        private void InternalLoadCompleted(System.Threading.Tasks.Task<ObservableCollection<SicknessNoteItemViewData>> task)
+        private void InternalLoadCompleted(System.Threading.Tasks.Task<ObservableCollection<SicknessNoteItemViewData>> task, SentViewType view)
         {
             if (task.IsFaulted)
             {
@@ -420,12 +428,15 @@ namespace cyriLia.Certificati.Core.ViewModels
 
                 // Only successful loads are cached; a failed load is tried again on the next
                 // LoadAsync.
-                if (_cache.ContainsKey(CurrentView))
-                    _cache[CurrentView] = sentNotes;
+                if (_cache.ContainsKey(view))
+                    _cache[view] = sentNotes;
                 else
-                    _cache.Add(CurrentView, sentNotes);
+                    _cache.Add(view, sentNotes);
 
-                SicknessNotes = sentNotes;
+                // A list loaded for the other view is only cached; that view shows it from the
+                // cache.
+                if (view == CurrentView)
+                    SicknessNotes = sentNotes;
 
                 IsLoading = false;
             }

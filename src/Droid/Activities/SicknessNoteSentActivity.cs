@@ -102,7 +102,7 @@ namespace cyriLia.Certificati.Droid.Activities
 			base.OnResume();
 			if (!_listenerRegistered)
 			{
-				RegisterReceiver(_listener, new IntentFilter("it.valvivex.cyrilia.sicknessnotesent"));
+				RegisterReceiver(_listener, new IntentFilter("it.valvivex.cyrilia.sicknessnotesent"), "it.cyrilia.certificati.permission.SICKNESSNOTESENT", null);
 				_listenerRegistered = true;
 			}
 		}

@@ -75,8 +75,9 @@ namespace cyriLia.Certificati.Droid.Activities
 			{
 				// Every message on this action string travels both ways: child activities send
 				// enableModify and viewMode here, and this activity sends viewChanged, refresh,
-				// compose, reply, requestCancel, startEdit and endEdit.
-				RegisterReceiver (_listener, new IntentFilter ("it.valvivex.cyrilia.sicknessnotesent"));
+				// compose, reply, requestCancel, startEdit and endEdit. Only senders that hold the
+				// app's own signature permission are heard.
+				RegisterReceiver (_listener, new IntentFilter ("it.valvivex.cyrilia.sicknessnotesent"), "it.cyrilia.certificati.permission.SICKNESSNOTESENT", null);
 				_listenerRegistered = true;
 			}
 		}

@@ -162,11 +162,12 @@ namespace cyriLia.Certificati.Droid.Activities
             base.OnStart();
 
             // When opened by the redirect, the URL is passed to the Xamarin.Auth handler so the
-            // authenticator can complete sign-in.
+            // authenticator can complete sign-in; the URL is then cleared, so it is handed on once.
             if (Intent != null && Intent.DataString != null && Intent.DataString.StartsWith(Constants.Slave.CallbackAddress))
             {
                 //Ora viene chiamato il metodo di Completato sull'authenticator
                 AndroidUrlHandler.Instance.HandleOpenUrl(new Uri(Intent.Data.ToString()));
+                Intent.SetData(null);
             }
             else
             {
@@ -181,12 +182,13 @@ namespace cyriLia.Certificati.Droid.Activities
         {
             base.OnResume();
 
-            // The same check runs in OnResume too, so the redirect URL may be handed to the
-            // handler twice in one start.
+            // The same check runs in OnResume too; a URL already handed on in OnStart was cleared
+            // there.
             if (Intent != null && Intent.DataString != null && Intent.DataString.StartsWith(Constants.Slave.CallbackAddress))
             {
                 //Ora viene chiamato il metodo di Completato sull'authenticator
                 AndroidUrlHandler.Instance.HandleOpenUrl(new Uri(Intent.Data.ToString()));
+                Intent.SetData(null);
             }
         }
 

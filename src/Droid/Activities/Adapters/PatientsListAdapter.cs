@@ -91,18 +91,18 @@ namespace cyriLia.Certificati.Droid.Activities.Adapters
 			return Array.FindIndex(_allPatients, patient=>patient.Surname.StartsWith(_sections[section]));
 		}
 		/// <summary>
-		/// Returns the first section whose start lies past position; with no match it returns 0.
+		/// Returns the section that holds position: the last one whose start is not past it.
 		/// </summary>
 		public int GetSectionForPosition(int position)
 		{
 			int prevSection = 0;
 			for (int i=0;i<_sections.Length;i++)
 			{
-				if (GetPositionForSection(i)> position && prevSection <= position)
+				if (GetPositionForSection(i)> position)
 				{
-					prevSection = i;
 					break;
 				}
+				prevSection = i;
 			}
 			return prevSection;
 		}
