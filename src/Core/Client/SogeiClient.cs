@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Net;
+using System.Security;
 using Xamarin.Auth;
 using cyriLia.Certificati.Core.Model;
 using System.Xml.Linq;
@@ -230,10 +231,10 @@ namespace cyriLia.Certificati.Core.Client
             var encryptedTaxCode = SecUtil.Encrypt(request.Patient.TaxCode);
 
             // Patient text is escaped before it goes into the XML body.
-            var residenceAddress = System.Security.SecurityElement.Escape(request.Patient.ResidenceAddress);
-            var residencePostalCode = System.Security.SecurityElement.Escape(request.Patient.ResidencePostalCode);
-            var residenceCity = System.Security.SecurityElement.Escape(request.Patient.ResidenceCity);
-            var residenceProvince = System.Security.SecurityElement.Escape(request.Patient.ResidenceProvince);
+            var residenceAddress = SecurityElement.Escape(request.Patient.ResidenceAddress);
+            var residencePostalCode = SecurityElement.Escape(request.Patient.ResidencePostalCode);
+            var residenceCity = SecurityElement.Escape(request.Patient.ResidenceCity);
+            var residenceProvince = SecurityElement.Escape(request.Patient.ResidenceProvince);
 
             var releaseDate = request.SicknessNote.ReleaseDate.ToString(SogeiClient.DateTimeShortFormat);
             var startDate = request.SicknessNote.StartDate.ToString(SogeiClient.DateTimeShortFormat);
@@ -241,7 +242,7 @@ namespace cyriLia.Certificati.Core.Client
 
             var visitKind = request.SicknessNote.VisitKind;
             var typeNote = AdaptTypeNote(request.SicknessNote.TypeNote);
-            var detail = System.Security.SecurityElement.Escape(request.SicknessNote.DiagnosisNote);
+            var detail = SecurityElement.Escape(request.SicknessNote.DiagnosisNote);
             // bool.ToString gives "True" or "False". Lowering it produces the XML schema booleans
             // "true" and "false".
             var workerWorked = request.SicknessNote.Worked.ToString().ToLower();
@@ -261,9 +262,9 @@ namespace cyriLia.Certificati.Core.Client
             if (!string.IsNullOrEmpty(request.Patient.AvailabilityAddress))
             {
                 reperibilitaXml = string.Format(SogeiTemplates.Reperibilita,
-                    System.Security.SecurityElement.Escape(request.Patient.AvailabilitySurname), System.Security.SecurityElement.Escape(request.Patient.AvailabilityAddress),
-                    System.Security.SecurityElement.Escape(request.Patient.AvailabilityPostalCode), System.Security.SecurityElement.Escape(request.Patient.AvailabilityCity),
-                    System.Security.SecurityElement.Escape(request.Patient.AvailabilityProvince));
+                    SecurityElement.Escape(request.Patient.AvailabilitySurname), SecurityElement.Escape(request.Patient.AvailabilityAddress),
+                    SecurityElement.Escape(request.Patient.AvailabilityPostalCode), SecurityElement.Escape(request.Patient.AvailabilityCity),
+                    SecurityElement.Escape(request.Patient.AvailabilityProvince));
             }
             else
             {
