@@ -139,21 +139,21 @@ namespace cyriLia.Certificati
 			ConnectionProvider.ClearPool();
 
             string dbPath = ConnectionProvider.GetDatabasePath(Databases.Base);
-			string log = Settings.Get (Constants.Settings.NotLogged);
-			string dbSett = Settings.Get (Constants.Settings.DeleteDB);
+			string notLogged = Settings.Get (Constants.Settings.NotLogged);
+			string deleteDb = Settings.Get (Constants.Settings.DeleteDB);
 
 
-			if (log == "1" || log == null) {
+			if (notLogged == "1" || notLogged == null) {
 				Core.Context.Current.RemoveAccount (Constants.Slave.Account.MEFServiceName);
 				Settings.Set (Constants.Settings.NotLogged, "0");
 				Settings.Set (Constants.Settings.MEFCodiceAsl, "");
 				Settings.Set (Constants.Settings.MEFCodiceRegione, "");
 				Settings.Set (Constants.Settings.UsageRights, "");
                 Current.GetService<ISecurityService>().SetAccessCode("");
-                dbSett = "1";
+                deleteDb = "1";
             }
 
-			if (dbSett == "1") {
+			if (deleteDb == "1") {
 				ConnectionProvider.Initialize();
 				Settings.Set (Constants.Settings.DeleteDB, "0");
 			}
@@ -191,11 +191,11 @@ namespace cyriLia.Certificati
 			using var input = Application.Context.Assets.Open(databaseName);
 			using var output = new FileStream(databasePath, FileMode.OpenOrCreate);
 
-			int bufferLenght = 1024;
-			byte[] buffer = new byte[bufferLenght];
+			int bufferLength = 1024;
+			byte[] buffer = new byte[bufferLength];
 			int read;
 
-			while ((read = input.Read(buffer, 0, bufferLenght)) > 0)
+			while ((read = input.Read(buffer, 0, bufferLength)) > 0)
 			{
 				output.Write(buffer, 0, read);
 			}

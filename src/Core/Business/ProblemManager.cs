@@ -29,8 +29,8 @@ namespace cyriLia.Certificati.Core.Business
                 a.indexOfCode,
                 a.indexOfDescription,
                 a.order,
-                string1 = a.indexOfCode >= 0 ? a.p.Code : a.p.Description
-            }).OrderBy(a => a.order).ThenBy(a => a.string1).Select(a => a.p).ToArray();
+                sortText = a.indexOfCode >= 0 ? a.p.Code : a.p.Description
+            }).OrderBy(a => a.order).ThenBy(a => a.sortText).Select(a => a.p).ToArray();
         }
     }
 }

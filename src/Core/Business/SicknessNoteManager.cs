@@ -65,8 +65,7 @@ namespace cyriLia.Certificati.Core.Business
                 + "    <n n=\"SacResponse\">\n    <n n=\"AcceptingDate\">\n      <v xsi:type=\"xs:dateTime\">{15}</v>\n    </n>\n    <n n=\"Status\">\n      <v xsi:type=\"xs:string\">{16}</v>\n    </n>\n    <n n=\"ErrorMessage\">\n      <v xsi:type=\"xs:string\">{17}</v>\n    </n>\n    </n>\n"
                 + "    <n n=\"PatientRecord\">\n      <c n=\"RefId\" cs=\"urn:rete.valvivex.it:secrets:patientrecord\" c=\"{11}\" />\n    </n>\n    <n n=\"Author\">\n      <c n=\"RefId\" cs=\"urn:rete.valvivex.it:personnelregistry:personnel\" c=\"{12}\" />\n    </n>\n    <n n=\"Owner\">\n      <c n=\"RefId\" cs=\"urn:rete.valvivex.it:personnelregistry:personnel\" c=\"{12}\" />\n    </n>\n    <n n=\"PatientRecordOwner\">\n      <c n=\"RefId\" cs=\"urn:rete.valvivex.it:personnelregistry:personnel\" c=\"{12}\" />\n    </n>\n    <n n=\"CreationDate\">\n      <v xsi:type=\"xs:dateTime\">{4}</v>\n    </n>\n  </n>\n</content>\n</entry>";
 
-            var applicationId = "";
-            applicationId = "Certificati Android";
+            var applicationId = "Certificati Android";
 
 
             // Status and error message ({16}, {17}) are always empty. Every date, ReleaseDate and
@@ -125,8 +124,7 @@ namespace cyriLia.Certificati.Core.Business
                 "</content>\n" +
                 "</entry>";
 
-            var applicationId = "";
-            applicationId = "Certificati Android";
+            var applicationId = "Certificati Android";
 
             // ObservationDate and LastUpdatedDate are both taken from the note's CreationDate.
             var xml = string.Format(format, Guid.NewGuid(), applicationId, EscapeXml(deviceId), EscapeXml(archiveId), sicknessNote.CreationDate.ToString(Constants.DateTimeFormat), sicknessNote.LastPublishedDate.ToString(Constants.DateTimeFormat), EscapeXml(sicknessNote.Owner), EscapeXml(sicknessNote.PatientRecord), EscapeXml(sicknessNote.ProblemICD9), EscapeXml(sicknessNote.ProblemDescription), sicknessNote.CreationDate.ToString(Constants.DateTimeFormat), sicknessNote.CreationDate.ToString(Constants.DateTimeFormat), "");
@@ -191,8 +189,8 @@ namespace cyriLia.Certificati.Core.Business
                 request.SicknessNote = note;
                 request.Patient = patient;
 
-                var soegiClient = new Core.Client.SogeiClient();
-                var response = soegiClient.SendSicknessNote(request);
+                var sogeiClient = new Core.Client.SogeiClient();
+                var response = sogeiClient.SendSicknessNote(request);
 
                 // Only the in-memory note is updated; persisting it is left to the caller.
                 note.ProtocolId = response.IdCertificato;
@@ -208,8 +206,8 @@ namespace cyriLia.Certificati.Core.Business
         public IEnumerable<SicknessNoteMEF> MEFSentByPatient(Patient patient, string regionCode, string aslCode)
         {
             //Sogei
-            var soegiClient = new Core.Client.SogeiClient();
-            return soegiClient.ListaCertificati(patient.TaxCode, regionCode, aslCode);
+            var sogeiClient = new Core.Client.SogeiClient();
+            return sogeiClient.ListaCertificati(patient.TaxCode, regionCode, aslCode);
         }
 
         public IEnumerable<SicknessNoteRete> DeviceSentByPatient(Patient patient)
@@ -255,8 +253,8 @@ namespace cyriLia.Certificati.Core.Business
             request.ProtocolId = protocolId;
             request.Patient = patient;
 
-            var soegiClient = new Core.Client.SogeiClient();
-            var response = soegiClient.CancelSicknessNote(request);
+            var sogeiClient = new Core.Client.SogeiClient();
+            var response = sogeiClient.CancelSicknessNote(request);
 
             idAnnullamento = response.IdAnnullamento;
             dataRicezioneAnnullamento = response.DataRicezione;

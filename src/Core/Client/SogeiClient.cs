@@ -454,12 +454,12 @@ namespace cyriLia.Certificati.Core.Client
                 }
                 else
                 {
-                    var messaggiReusltNode =
+                    var listaMessaggiNode =
                         response.Descendants("listaMessaggi").FirstOrDefault();
-                    if (messaggiReusltNode != null)
+                    if (listaMessaggiNode != null)
                     {
                         var messaggioAssistiti = "";
-                        var messageNodes = messaggiReusltNode.Descendants("MessageObj");
+                        var messageNodes = listaMessaggiNode.Descendants("MessageObj");
                         foreach (var messageNode in messageNodes)
                         {
                             var descrizione = messageNode.Descendants("descrizioneMessaggio").FirstOrDefault();

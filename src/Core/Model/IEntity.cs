@@ -10,6 +10,6 @@ namespace cyriLia.Certificati.Core.Model {
 		/// <summary>
 		/// Fills the entity from an XML element.
 		/// </summary>
-		void LoadFromXml(XElement rootNote);
+		void LoadFromXml(XElement entry);
 	}
 }

@@ -147,26 +147,26 @@ namespace cyriLia.Certificati.Core.Model
 
                 // Letter-to-month table. A letter not in it throws, and the catch turns that into
                 // an empty string.
-                var dict = new Dictionary<string, string>();
-                dict.Add("A", "01");
-                dict.Add("B", "02");
-                dict.Add("C", "03");
-                dict.Add("D", "04");
-                dict.Add("E", "05");
-                dict.Add("H", "06");
-                dict.Add("L", "07");
-                dict.Add("M", "08");
-                dict.Add("P", "09");
-                dict.Add("R", "10");
-                dict.Add("S", "11");
-                dict.Add("T", "12");
+                var monthByLetter = new Dictionary<string, string>();
+                monthByLetter.Add("A", "01");
+                monthByLetter.Add("B", "02");
+                monthByLetter.Add("C", "03");
+                monthByLetter.Add("D", "04");
+                monthByLetter.Add("E", "05");
+                monthByLetter.Add("H", "06");
+                monthByLetter.Add("L", "07");
+                monthByLetter.Add("M", "08");
+                monthByLetter.Add("P", "09");
+                monthByLetter.Add("R", "10");
+                monthByLetter.Add("S", "11");
+                monthByLetter.Add("T", "12");
 
                 // Date block of five characters at offset 6: two-digit year, month letter, day.
                 // "85M41" gives "1985-08-01" while the current two-digit year is below 85.
                 var dateInfo = taxCode.Substring(6, 5);
                 var year = int.Parse(dateInfo.Substring(0, 2));
                 var fullYear = (year <= currentYear ? "20" : "19") + year.ToString("00");
-                var month = dict[dateInfo.Substring(2, 1)];
+                var month = monthByLetter[dateInfo.Substring(2, 1)];
                 var day = int.Parse(dateInfo.Substring(3, 2));
                 // Female days are stored with 40 added, so 41 becomes 1.
                 if (day > 31)

@@ -8,7 +8,7 @@ namespace cyriLia.Certificati.Core.Model
 	/// </summary>
 	public class PatientCustomNameData : IEntity
 	{
-		public void LoadFromXml(System.Xml.Linq.XElement rootNote)
+		public void LoadFromXml(System.Xml.Linq.XElement entry)
 		{
 		}
 

@@ -9,7 +9,7 @@ namespace cyriLia.Certificati.Core.Model
 	/// </summary>
 	public class PatientCustomResidenceData : IEntity
 	{
-		public void LoadFromXml(System.Xml.Linq.XElement rootNote)
+		public void LoadFromXml(System.Xml.Linq.XElement entry)
 		{
 		}
 

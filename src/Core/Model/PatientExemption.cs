@@ -69,11 +69,11 @@ namespace cyriLia.Certificati.Core.Model
             // patient always maps to one key.
             Id = CodiceFiscale + ":" + CodiceEsenzione;
 
-            var xData_da = entry.Element(XName.Get("dataDa", ""));
-            DataDa = !string.IsNullOrEmpty(xData_da.Value) ? DateTime.Parse(xData_da.Value) : (DateTime?)null;
+            var dataDaElement = entry.Element(XName.Get("dataDa", ""));
+            DataDa = !string.IsNullOrEmpty(dataDaElement.Value) ? DateTime.Parse(dataDaElement.Value) : (DateTime?)null;
 
-            var xData_a = entry.Element(XName.Get("dataA", ""));
-            DataA = !string.IsNullOrEmpty(xData_a.Value) ? DateTime.Parse(xData_a.Value) : (DateTime?)null;
+            var dataAElement = entry.Element(XName.Get("dataA", ""));
+            DataA = !string.IsNullOrEmpty(dataAElement.Value) ? DateTime.Parse(dataAElement.Value) : (DateTime?)null;
 
             // The description is reset on every load and is not taken from the XML.
             DescrizioneEsenzione = "";
