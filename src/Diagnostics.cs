@@ -37,7 +37,7 @@ namespace cyriLia.Certificati
                 if (wex.Status == WebExceptionStatus.ProtocolError)
                 {
                     //Try to explain the exception..
-                    e = new Exception("Si è verificato un errore nella comunicazione. Riprovare più tardi. Se il problema persiste, provare a reimpostare le credenziali di accesso.", (Exception)wex);
+                    e = new Exception("Si è verificato un errore nella comunicazione. Riprovare più tardi. Se il problema persiste, provare a reimpostare le credenziali di accesso.", wex);
                 }
                 else
                 {

@@ -20,9 +20,8 @@ namespace cyriLia.Certificati.Core.Data
             // appear anywhere in the name. Names starting with the text (index 0) sort ahead of
             // names containing it later, then alphabetically. Null names are dropped first so
             // IndexOf cannot fail on them.
-            var result = ConnectionProvider.Get(Databases.Base).Query<City>(query, "%" + searchText + "%").Where(c => c.Name != null)
+            return ConnectionProvider.Get(Databases.Base).Query<City>(query, "%" + searchText + "%").Where(c => c.Name != null)
                 .OrderBy(c => c.Name.IndexOf(searchText, StringComparison.OrdinalIgnoreCase)).ThenBy(c => c.Name).ToArray();
-            return result;
         }
 
         public static Region[] SearchRegion(string searchText)
@@ -66,16 +65,14 @@ namespace cyriLia.Certificati.Core.Data
                 = "SELECT a.* FROM Asl a WHERE a.CodiceRegione IN (" + string.Join(",", regionCodes.Select(c => "?")) + ") AND EXISTS (SELECT * FROM AslRegion ar WHERE a.CodiceAsl = ar.CodiceAsl AND ar.Cancellato = 0)"
                 + "ORDER BY a.DescrizioneAsl";
 
-            var result = connection.Query<Asl>(query, regionCodes).ToArray();
-            return result;
+            return connection.Query<Asl>(query, regionCodes).ToArray();
         }
         public static City GetCityByIstat(string istatCode)
         {
             string query
                 = "SELECT * FROM Cities WHERE Istat = ?";
 
-            var result = ConnectionProvider.Get(Databases.Base).Query<City>(query, istatCode).FirstOrDefault();
-            return result;
+            return ConnectionProvider.Get(Databases.Base).Query<City>(query, istatCode).FirstOrDefault();
         }
 
         /// <summary>
@@ -134,16 +131,14 @@ namespace cyriLia.Certificati.Core.Data
                 = "SELECT * FROM Cities WHERE Soppresso = 0 AND CAP = ?";
 
             // If several cities share the postal code, only the first row returned is used.
-            var result = ConnectionProvider.Get(Databases.Base).Query<City>(query, postalCode).FirstOrDefault();
-            return result;
+            return ConnectionProvider.Get(Databases.Base).Query<City>(query, postalCode).FirstOrDefault();
         }
         public static AslRegion GetAslByIstat(string istatCode)
         {
             string query
                 = "SELECT * FROM AslRegion WHERE CodiceIstat = ? AND Cancellato = 0";
 
-            var result = ConnectionProvider.Get(Databases.Base).Query<AslRegion>(query, istatCode).FirstOrDefault();
-            return result;
+            return ConnectionProvider.Get(Databases.Base).Query<AslRegion>(query, istatCode).FirstOrDefault();
         }
 
         /// <summary>
@@ -159,9 +154,8 @@ namespace cyriLia.Certificati.Core.Data
             string codeFixed = code.Replace('_', '.');
             // Region codes here are below 99, so ORDER BY puts the regional row first, and
             // ExecuteScalar takes that one.
-            var result = connection.ExecuteScalar<string>("SELECT Description FROM Exemptions WHERE (Code = ? AND CodRegion = ?) OR " +
+            return connection.ExecuteScalar<string>("SELECT Description FROM Exemptions WHERE (Code = ? AND CodRegion = ?) OR " +
                                                            "(Code = ? AND CodRegion = 99) ORDER BY CodRegion", codeFixed, codeRegion, codeFixed);
-            return result;
         }
     }
 }

@@ -210,8 +210,7 @@ namespace cyriLia.Certificati.Core.ViewModels
 
         public async Task SendAsync()
         {
-            var r = await ApplicationController.Current.GetService<IDialogService>().Ask("Inviare il certificato?", "", "No", "Si");
-            if (r == MessagingResult.Button1)
+            if (await ApplicationController.Current.GetService<IDialogService>().Ask("Inviare il certificato?", "", "No", "Si") == MessagingResult.Button1)
                 return;
             
             HasError = false;

@@ -86,8 +86,7 @@ namespace cyriLia.Certificati.Droid.Activities
 				vm => vm.ViewMode,
 				NotifyViewMode);
 
-			var init = (SicknessNoteSentViewModel.SentViewType)Enum.Parse(typeof(SicknessNoteSentViewModel.SentViewType), Intent.GetStringExtra("ViewMode"));
-			ViewModel.CurrentView = init;
+			ViewModel.CurrentView = (SicknessNoteSentViewModel.SentViewType)Enum.Parse(typeof(SicknessNoteSentViewModel.SentViewType), Intent.GetStringExtra("ViewMode"));
 			
 			// Ottengo il paziente passato come argomento dall'activity chiamante
 			ViewModel.Patient = GetNavigationArgument<cyriLia.Certificati.Core.Model.Patient>(Pages.Arguments.Patient);
