@@ -70,9 +70,9 @@ namespace cyriLia.Certificati.Core.ViewModels
         {
             if (_allPatients != null && Patient != null)
             {
-                var Patients = _allPatients.ToDictionary(x => x.Id);
+                var patientsById = _allPatients.ToDictionary(x => x.Id);
                 var old = Patient;
-                Patients.TryGetValue(old.Id, out var newPerson);
+                patientsById.TryGetValue(old.Id, out var newPerson);
 
                 if (old != null && newPerson != null)
                 {

@@ -57,12 +57,12 @@ namespace cyriLia.Certificati.Core.ViewModels
 
         private ISecurityService SecurityService;
 
-        private bool _initializated;
+        private bool _initialized;
         public void Init()
         {
-            if (_initializated)
+            if (_initialized)
                 return;
-            _initializated = true;
+            _initialized = true;
 
             if (SecurityService.HasAccessCode())
             {

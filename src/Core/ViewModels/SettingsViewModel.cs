@@ -208,9 +208,9 @@ namespace cyriLia.Certificati.Core.ViewModels
             if (mustCleanAccount || mustCleanDatabase)
             {
                 var dialog = ApplicationController.Current.GetService<IDialogService>();
-                // A result of 0 ends the save with nothing changed, not even the credentials.
+                // A Button2 ("No") result ends the save with nothing changed, not even the credentials.
                 var result = await dialog.Ask("", "Questa impostazione cancellerà i dati dell'app dal dispositivo. Continuare?", "Si, cancella i dati", "No, non cancellare i dati");
-                if (result == 0)
+                if (result == MessagingResult.Button2)
                     return;
             }
 
@@ -258,7 +258,7 @@ namespace cyriLia.Certificati.Core.ViewModels
 
             // Flags are written back as "1"/"0", the same form Init parses.
             var newMustCleanAccount = MustCleanAccount == true ? "1" : "0";
-            var newDatabase = MustCleanDatabase == true ? "1" : "0";
+            var newMustCleanDatabase = MustCleanDatabase == true ? "1" : "0";
             var newHost = ServerHost;
 
             bool shouldRestart = false;
@@ -266,11 +266,11 @@ namespace cyriLia.Certificati.Core.ViewModels
             // Settings are written, and the controller re-initialized, only when at least one of
             // the three values differs. All three are then written together.
             if (ApplicationController.Current.Settings.Get(Constants.Settings.NotLogged) != newMustCleanAccount
-                || ApplicationController.Current.Settings.Get(Constants.Settings.DeleteDB) != newDatabase
+                || ApplicationController.Current.Settings.Get(Constants.Settings.DeleteDB) != newMustCleanDatabase
                 || ApplicationController.Current.Settings.Get(Constants.Settings.HostName) != newHost)
             {
                 ApplicationController.Current.Settings.Set(Constants.Settings.NotLogged, newMustCleanAccount);
-                ApplicationController.Current.Settings.Set(Constants.Settings.DeleteDB, newDatabase);
+                ApplicationController.Current.Settings.Set(Constants.Settings.DeleteDB, newMustCleanDatabase);
                 ApplicationController.Current.Settings.Set(Constants.Settings.HostName, newHost);
 
                 shouldRestart = true;

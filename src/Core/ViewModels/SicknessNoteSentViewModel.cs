@@ -244,11 +244,11 @@ namespace cyriLia.Certificati.Core.ViewModels
             }
 
             var dialog = ApplicationController.Current.GetService<IDialogService>();
-            // An answer of 0 is taken as "no, non annullare"; nothing is sent.
+            // A Button2 answer is "no, non annullare"; nothing is sent.
             if (
                 await
                     dialog.Ask("", "Vuoi procedere con l'annullamento del certificato selezionato?", "si, annulla",
-                        "no, non annullare") == 0)
+                        "no, non annullare") == MessagingResult.Button2)
             {
                 return;
             }
@@ -410,10 +410,10 @@ namespace cyriLia.Certificati.Core.ViewModels
         {
             if (task.IsFaulted)
             {
-                var innerEx = task.Exception;
+                var taskException = task.Exception;
                 // The task exception is an AggregateException; the first inner message is shown to
                 // the user.
-                ErrorMessage = (innerEx != null) ? innerEx.InnerExceptions[0].Message : innerEx.Message;
+                ErrorMessage = (taskException != null) ? taskException.InnerExceptions[0].Message : taskException.Message;
 
                 IsLoading = false;
                 HasError = true;
@@ -459,8 +459,8 @@ namespace cyriLia.Certificati.Core.ViewModels
         {
             if (task.IsFaulted)
             {
-                var innerEx = task.Exception;
-                ErrorMessage = (innerEx != null) ? innerEx.InnerExceptions[0].Message : innerEx.Message;
+                var taskException = task.Exception;
+                ErrorMessage = (taskException != null) ? taskException.InnerExceptions[0].Message : taskException.Message;
 
                 IsLoading = false;
                 HasError = true;

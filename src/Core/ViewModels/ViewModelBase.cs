@@ -71,8 +71,8 @@ namespace cyriLia.Certificati.Core.ViewModels
         private string GetPropertyName()
         {
             var frames = new StackTrace().GetFrames();
-            var propertyNameFrame = frames.Select(f => f.GetMethod().Name).FirstOrDefault(f => f.StartsWith("set_") || f.StartsWith("get_"));
-            return (propertyNameFrame ?? "").Replace("set_", "").Replace("get_", "");
+            var accessorName = frames.Select(f => f.GetMethod().Name).FirstOrDefault(f => f.StartsWith("set_") || f.StartsWith("get_"));
+            return (accessorName ?? "").Replace("set_", "").Replace("get_", "");
         }
 
         protected virtual void OnPropertyChanged()

@@ -64,19 +64,19 @@ namespace cyriLia.Certificati.Core.ViewModels
 		/// </summary>
 		private void NavigateToNextPage()
 		{
-			var activationPage = Pages.Identifiers.Patients;
+			var nextPage = Pages.Identifiers.Patients;
 
 			if (!ApplicationController.Current.GetService<ISecurityService>().HasAccessCode())
 			{
-				activationPage = Pages.Identifiers.SetAccessCode;
+				nextPage = Pages.Identifiers.SetAccessCode;
 			}
 
 			if (!Context.Current.AccountFor(Constants.Slave.Account.MEFServiceName).IsLogged())
 			{
-				activationPage = Pages.Identifiers.SogeiAuthorization;
+				nextPage = Pages.Identifiers.SogeiAuthorization;
 			}
 
-			ApplicationController.Current.NavigateTo(activationPage, null);
+			ApplicationController.Current.NavigateTo(nextPage, null);
 		}
 
 		public void StartActivation(Action<OAuth1Authenticator> onLoginCompleted)
