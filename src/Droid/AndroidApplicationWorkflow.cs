@@ -15,7 +15,7 @@ namespace cyriLia.Certificati.Droid
 {
 	public class AndroidApplicationWorkflow : Java.Lang.Object, IApplicationWorkflow, Application.IActivityLifecycleCallbacks
 	{
-		private int resumed;
+		private int started;
 		private int stopped;
 		public Activity CurrentActivity { get; set; }
 		
@@ -75,7 +75,7 @@ namespace cyriLia.Certificati.Droid
 
 		public void OnActivityResumed(Activity activity)
 		{
-			Debug(activity, "RESUMED (" + resumed + ")");
+			Debug(activity, "RESUMED (" + started + ")");
 			
 			activityStack.Push(activity);
 			
@@ -91,7 +91,7 @@ namespace cyriLia.Certificati.Droid
 		{
 			// Counted at start, so that each stop has its start (a pause and resume alone
 			// changes nothing).
-			resumed++;
+			started++;
 			Debug(activity, "STARTED");
 			CurrentActivity = activity;
 		}
@@ -101,16 +101,16 @@ namespace cyriLia.Certificati.Droid
 			stopped++;
 			Debug(activity, "STOPPED (" + stopped + ")");
 			
-			if(stopped==resumed)
+			if(stopped==started)
 			{
-				Debug(activity, "APPLICATION IN BACKGROUND (" + stopped + "," + resumed +")");
-				stopped=resumed=0;
+				Debug(activity, "APPLICATION IN BACKGROUND (" + stopped + "," + started +")");
+				stopped=started=0;
 				
 				AccessCodeHandler.EnterBackground();
 			}
 			else
 			{
-				Debug(activity, "STOPPED != RESUMED (" + stopped + "," + resumed +")");
+				Debug(activity, "STOPPED != RESUMED (" + stopped + "," + started +")");
 			}
 		}
 

@@ -5,7 +5,7 @@ using Android.Content;
 namespace cyriLia.Certificati.Droid
 {
 	/// <summary>
-	/// User Dialog service. Uses Alert dialogram on the most recent activity.
+	/// User Dialog service. Uses AlertDialog on the most recent activity.
 	/// </summary>
 	public class AndroidDialogService : IDialogService, IDeviceService
 	{

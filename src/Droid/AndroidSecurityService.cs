@@ -13,12 +13,12 @@ namespace cyriLia.Certificati.Droid
 	{
 		private const string AccessCodeName = "AccessCodeFARMA";
 		Encoding encoding;
-		HashAlgorithm algh;
+		HashAlgorithm hashAlgorithm;
 		
 		public AndroidSecurityService()
 		{
 			encoding = Encoding.UTF8;
-			algh = SHA1.Create();
+			hashAlgorithm = SHA1.Create();
 		}
 
 		public bool HasAccessCode()
@@ -44,7 +44,7 @@ namespace cyriLia.Certificati.Droid
 		
 		private string Hash(string accessCode)
 		{
-			var bytes = algh.ComputeHash(encoding.GetBytes(accessCode));
+			var bytes = hashAlgorithm.ComputeHash(encoding.GetBytes(accessCode));
 			return encoding.GetString(bytes);
 		}
 	}

@@ -27,7 +27,7 @@ namespace cyriLia.Certificati.Droid
             };
 
             // Each new search result replaces the adapter.
-            RegisterObserver(vm => vm.SearchResult, ViewModel_RegionChanged);
+            RegisterObserver(vm => vm.SearchResult, ViewModel_SearchResultChanged);
             // Any change to SelectedItem navigates back, so setting it is what ends this screen.
             RegisterObserver(vm => vm.SelectedItem, ViewModel_SelectedItem);
 
@@ -43,7 +43,7 @@ namespace cyriLia.Certificati.Droid
             ApplicationController.Current.NavigateBack();
         }
 
-		private void ViewModel_RegionChanged()
+		private void ViewModel_SearchResultChanged()
 		{
             AslListView.Adapter = new AslListAdapter(this, ViewModel.SearchResult);
 		}

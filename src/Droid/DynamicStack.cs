@@ -37,9 +37,9 @@ namespace cyriLia.Certificati.Droid
 			} else return default(T);
 		}
 		
-		public void Remove(T activity) {
-			if(items.Contains(activity)) {
-				items.Remove(activity);
+		public void Remove(T item) {
+			if(items.Contains(item)) {
+				items.Remove(item);
 			}
 		}
 		

@@ -36,7 +36,7 @@ namespace cyriLia.Certificati.Droid
 	    
         private void Initialize(Context context, IAttributeSet attrs)
         {
-			((LayoutInflater)base.Context.GetSystemService("layout_inflater")).Inflate(Resource.Layout.block, this, true);
+			((LayoutInflater)base.Context.GetSystemService(Android.Content.Context.LayoutInflaterService)).Inflate(Resource.Layout.block, this, true);
 			
 			LayoutContainer = FindViewById<LinearLayout>(Resource.Id.LayoutContainer);
 			TitleTextView = FindViewById<TextView>(Resource.Id.TitleTextView);

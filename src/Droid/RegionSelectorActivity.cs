@@ -29,7 +29,7 @@ namespace cyriLia.Certificati.Droid
             };
 
             // Each new search result replaces the adapter rather than updating it in place.
-            RegisterObserver(vm => vm.SearchResult, ViewModel_RegionChanged);
+            RegisterObserver(vm => vm.SearchResult, ViewModel_SearchResultChanged);
             RegisterObserver(vm => vm.ReturnValue, ViewModel_ReturnValue);
 
             // The callback must be set before Search so a selection made from the results can
@@ -46,7 +46,7 @@ namespace cyriLia.Certificati.Droid
             Finish();
         }
 
-        private void ViewModel_RegionChanged()
+        private void ViewModel_SearchResultChanged()
         {
             this.RegionsListView.Adapter = new RegionsListAdapter(this, ViewModel.SearchResult);
         }

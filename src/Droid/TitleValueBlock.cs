@@ -35,7 +35,7 @@ namespace cyriLia.Certificati.Droid
 
 		private void Initialize(Context context, IAttributeSet attrs)
 		{
-			((LayoutInflater)base.Context.GetSystemService("layout_inflater")).Inflate(Resource.Layout.titlevalueblock, this, true);
+			((LayoutInflater)base.Context.GetSystemService(Android.Content.Context.LayoutInflaterService)).Inflate(Resource.Layout.titlevalueblock, this, true);
 
 			TitleTextView = FindViewById<TextView>(Resource.Id.TitleValue_TitleTextView);
 			ValueEditText = FindViewById<EditText>(Resource.Id.TitleValue_ValueEditText);

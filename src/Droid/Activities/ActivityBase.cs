@@ -214,8 +214,8 @@ namespace cyriLia.Certificati.Droid.Activities
         {
             base.OnActivityResult(requestCode, resultCode, data);
 
-            // Request code 2 matches the value of ShowError; a cancelled result for that code
-            // closes this screen as well.
+            // Request code 2 is the one AccessCodeActivity is started with; a cancelled result for
+            // that code closes this screen as well.
             if (resultCode == Result.Canceled && requestCode == 2)
             {
                 this.Finish();

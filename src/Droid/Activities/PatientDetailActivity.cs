@@ -27,7 +27,7 @@ namespace cyriLia.Certificati.Droid.Activities
 
         protected TextView DateOfBirthTextView { get; set; }
 
-        protected TextView IndirizzoEditView { get; set; }
+        protected TextView IndirizzoTextView { get; set; }
 
         protected TableLayout PhoneSection;
 
@@ -67,7 +67,7 @@ namespace cyriLia.Certificati.Droid.Activities
             NameTextView = FindViewById<TextView>(Resource.Id.tvName);
             TaxCodeTextView = FindViewById<TextView>(Resource.Id.tvCF);
             DateOfBirthTextView = FindViewById<TextView>(Resource.Id.tvDateOfBirth);
-            IndirizzoEditView = FindViewById<TextView>(Resource.Id.tvAddress);
+            IndirizzoTextView = FindViewById<TextView>(Resource.Id.tvAddress);
             PhoneLabel = FindViewById<TextView>(Resource.Id.PhoneLabel);
             ExemptionSectionContainer = FindViewById<LinearLayout>(Resource.Id.Root3);
             PhoneSectionContainer = FindViewById<LinearLayout>(Resource.Id.Root1);
@@ -87,7 +87,7 @@ namespace cyriLia.Certificati.Droid.Activities
 
             PatientImage = FindViewById<ImageView>(Resource.Id.ivPatient);
 
-            IndirizzoEditView.Click += View_IndirizzoClick;
+            IndirizzoTextView.Click += View_IndirizzoClick;
             DisplaySentSicknessNotesButton.Click += DisplaySentSicknessNotesButton_Click;
             // Observers are registered before Patient is assigned so the assignment below fires
             // ViewModel_PatientChanged and fills the view.
@@ -113,7 +113,7 @@ namespace cyriLia.Certificati.Droid.Activities
             NameTextView.Text = ViewModel.DisplayName;
             TaxCodeTextView.Text = ViewModel.Patient.TaxCode;
             DateOfBirthTextView.Text = ViewModel.DisplayDateOfBirth;
-            IndirizzoEditView.Text = ViewModel.DisplayAddress;
+            IndirizzoTextView.Text = ViewModel.DisplayAddress;
         
             // Any Gender value other than exactly "Female", including null, gets the male picture.
             PatientImage.SetImageResource( ViewModel.Patient.Gender == "Female" ? 
@@ -121,7 +121,7 @@ namespace cyriLia.Certificati.Droid.Activities
 
             // The address block is hidden when DisplayAddress gave an empty string, so an
             // address-less patient shows no tappable map row.
-            AddressSection.Visibility = (IndirizzoEditView.Text.Length > 0 ? ViewStates.Visible : ViewStates.Gone);
+            AddressSection.Visibility = (IndirizzoTextView.Text.Length > 0 ? ViewStates.Visible : ViewStates.Gone);
 
             PhoneSectionContainer.RemoveAllViews();
             ExemptionSectionContainer.RemoveAllViews();

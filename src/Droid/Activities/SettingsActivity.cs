@@ -54,7 +54,7 @@ namespace cyriLia.Certificati.Droid.Activities
 			InfoButton = FindViewById<Button>(Resource.Id.InfoButton);
 
 			// Each observer copies one view-model property into its widget; the writing back to
-			// the model happens only in SyncronizeToModel.
+			// the model happens only in SynchronizeToModel.
 			RegisterObserver (vm => vm.MustCleanAccount, () => SettingsAccountEsciToggle.Checked=ViewModel.MustCleanAccount.Value);
 			RegisterObserver (vm => vm.MustCleanDatabase, () => SettingsDatabaseAzzeraToggle.Checked=ViewModel.MustCleanDatabase.Value);
 			RegisterObserver (vm => vm.ServerHost, () => SettingsServerText.Text=ViewModel.ServerHost);
@@ -103,7 +103,7 @@ namespace cyriLia.Certificati.Droid.Activities
 
 				AlertDialog.Builder builder = GetDialogBuilder("Certificati");
 				builder.SetMessage(sb.ToString());
-				builder.SetPositiveButton("OK", new EventHandler<DialogClickEventArgs>((s, args) => { }));
+				builder.SetPositiveButton("OK", (s, args) => { });
 				dialog=builder.Create ();
 			}
 			return dialog;
@@ -135,7 +135,7 @@ namespace cyriLia.Certificati.Droid.Activities
 		/// </summary>
 		private async void OnSettingsCompleted ()
 		{
-			SyncronizeToModel ();
+			SynchronizeToModel ();
 			await ViewModel.Save ();
 		}
 
@@ -143,7 +143,7 @@ namespace cyriLia.Certificati.Droid.Activities
 		/// Copies widget state into the view model before saving; any exception is sent as a
 		/// message rather than thrown.
 		/// </summary>
-		private void SyncronizeToModel ()
+		private void SynchronizeToModel ()
 		{
 			try
 			{

@@ -45,8 +45,8 @@ namespace cyriLia.Certificati.Droid.Activities.Adapters
 			           _context.LayoutInflater.Inflate (Resource.Layout.ListItemPatient,
 			                                           null);
 
-			var SurName = view.FindViewById<TextView>(Resource.Id.TextViewPatientSurname);
-			var DateOfBirth = view.FindViewById<TextView>(Resource.Id.TextViewPatientDate);
+			var nameView = view.FindViewById<TextView>(Resource.Id.TextViewPatientSurname);
+			var dateOfBirthView = view.FindViewById<TextView>(Resource.Id.TextViewPatientDate);
 			var patient = _allPatients[position];
 
 			#region FixDataNascita
@@ -60,8 +60,8 @@ namespace cyriLia.Certificati.Droid.Activities.Adapters
 
 			#endregion
 
-			SurName.Text = patient.Surname + " " + patient.Name;
-			DateOfBirth.Text = System.Xml.XmlConvert.ToString(patient.DateOfBirth, Constants.DisplayDateTimeFormat);
+			nameView.Text = patient.Surname + " " + patient.Name;
+			dateOfBirthView.Text = System.Xml.XmlConvert.ToString(patient.DateOfBirth, Constants.DisplayDateTimeFormat);
 
 			return view;
 		}
