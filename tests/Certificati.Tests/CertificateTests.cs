@@ -83,8 +83,6 @@ namespace Certificati.Tests
 			}).IdCertificato;
 		}
 
-		// Jobs
-
 		[Fact]
 		public void Certificate_SearchesTheProblem_AsksBeforeSending_ChecksResidenceAndHost_AndSendsItsData()
 		{
@@ -236,8 +234,6 @@ namespace Certificati.Tests
 				Assert.Contains("dialog: \"Certificati\" \"Il certificato " + second + " è già stato annullato\"", screen);
 			}
 		}
-
-		// Rules
 
 		static CertificateViewModel Filled()
 		{

@@ -25,8 +25,6 @@ namespace Certificati.Tests
 			return ApplicationController.Current.Settings.Get(name);
 		}
 
-		// Jobs
-
 		[Fact]
 		public void FirstRun_InfoAndSettings_UsageRightsDenyReturnsToWelcome_AcceptGoesOnToAuthorization()
 		{
@@ -188,8 +186,6 @@ namespace Certificati.Tests
 				Assert.Equal("", Setting(Constants.Settings.UsageRights));
 			}
 		}
-
-		// Rules
 
 		[Fact]
 		public void Authorization_EachMissingValueShowsItsOwnMessage_InOrder()

@@ -31,8 +31,6 @@ namespace Certificati.Tests
 			"\"Marino Chiara\" | \"07/02/1995\"", "\"Romano Francesco\" | \"09/06/1978\"", "\"Rossi Mario\" | \"01/01/1970\"",
 		};
 
-		// Jobs
-
 		[Fact]
 		public void Unlock_WrongCodeShowsTheRetriesLeft_TheRightOneUncoversTheList()
 		{
@@ -245,8 +243,6 @@ namespace Certificati.Tests
 				Assert.Contains("[tvAddress] TextView \"Via Appia Nuova 120, ROMA, 00100, RM\"", OpenPatient(session, screen, "Rossi Mariano"));
 			}
 		}
-
-		// Rules
 
 		[Fact]
 		public void Read_AppliesTheOverrides_AndTakesTheCustomCapOnlyForATownWhoseCapIsShared()
