@@ -115,12 +115,11 @@ namespace Android.App
 		public ActionBarNavigationMode NavigationMode { get; set; }
 		public bool HomeButtonEnabled { get; private set; }
 		public bool DisplayHomeAsUp { get; private set; }
-		public int Icon { get; private set; }
 
 		public void SetHomeButtonEnabled(bool enabled) { HomeButtonEnabled = enabled; }
 		public void SetDisplayShowHomeEnabled(bool showHome) { }
 		public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { DisplayHomeAsUp = showHomeAsUp; }
-		public void SetIcon(int resId) { Icon = resId; }
+		public void SetIcon(int resId) { }
 	}
 
 	public class Activity : ContextWrapper
@@ -194,16 +193,6 @@ namespace Android.App
 				}
 				return title;
 			}
-			set
-			{
-				title = value;
-				Window.UpdateTitle();
-			}
-		}
-
-		public override object GetSystemService(string name)
-		{
-			return name == LayoutInflaterService ? LayoutInflater : base.GetSystemService(name);
 		}
 
 		// Lifecycle. Each base method tells the application's lifecycle callbacks, as Android does.

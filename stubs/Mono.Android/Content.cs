@@ -266,6 +266,7 @@ namespace Android.Content
 	internal class SharedPreferences : ISharedPreferences
 	{
 		private static readonly Dictionary<string, SharedPreferences> open = new Dictionary<string, SharedPreferences>();
+		private static readonly JsonSerializerOptions indented = new JsonSerializerOptions { WriteIndented = true };
 		private readonly string path;
 		private Dictionary<string, string> values;
 
@@ -325,7 +326,7 @@ namespace Android.Content
 							owner.values[change.Key] = change.Value;
 					}
 					Directory.CreateDirectory(Path.GetDirectoryName(owner.path));
-					File.WriteAllText(owner.path, JsonSerializer.Serialize(owner.values, new JsonSerializerOptions { WriteIndented = true }));
+					File.WriteAllText(owner.path, JsonSerializer.Serialize(owner.values, indented));
 				}
 				return true;
 			}

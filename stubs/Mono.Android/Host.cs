@@ -65,31 +65,17 @@ namespace Android.App
 		/// <summary>Creates the [Application] class through its (IntPtr, JniHandleOwnership) constructor and runs OnCreate. Call on the main looper.</summary>
 		public static Application CreateApplication(Type applicationType)
 		{
-			Application application;
-			try
-			{
-				application = (Application)Activator.CreateInstance(applicationType, IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
-			}
-			catch (TargetInvocationException e)
-			{
-				throw e.InnerException;
-			}
+			var application = (Application)Activator.CreateInstance(applicationType, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DoNotWrapExceptions,
+				null, new object[] { IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer }, null);
 			application.OnCreate();
 			return application;
 		}
 
 		internal static Activity Instantiate(Intent intent)
 		{
-			try
-			{
-				var activity = (Activity)Activator.CreateInstance(intent.Component);
-				activity.Intent = intent;
-				return activity;
-			}
-			catch (TargetInvocationException e)
-			{
-				throw e.InnerException;
-			}
+			var activity = (Activity)Activator.CreateInstance(intent.Component, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DoNotWrapExceptions, null, null, null);
+			activity.Intent = intent;
+			return activity;
 		}
 
 		/// <summary>Starts the activity an intent names, as the activity manager does. Call on the main looper.</summary>

@@ -301,12 +301,6 @@ namespace Android.OS
 			looper.Post(action, 0);
 			return true;
 		}
-
-		public bool PostDelayed(Action action, long delayMillis)
-		{
-			looper.Post(action, delayMillis);
-			return true;
-		}
 	}
 
 	public class Bundle : Java.Lang.Object

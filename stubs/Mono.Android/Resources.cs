@@ -261,7 +261,7 @@ namespace Android.Content.Res
 
 		public Stream Open(string fileName)
 		{
-			return File.OpenRead(Path.Combine(AndroidHost.BaseDirectory, "Droid", "Assets", fileName));
+			return File.OpenRead(Path.Combine(AndroidHost.ResourceDirectory, "Assets", fileName));
 		}
 	}
 

@@ -282,22 +282,19 @@ namespace Android.Views
 		}
 	}
 
-	/// <summary>An activity's window: a decor view with the action bar title over the content.</summary>
+	/// <summary>
+	/// An activity's window: a decor view with the action bar title view (the device shows the
+	/// activity's Title itself) over the content.
+	/// </summary>
 	public class Window : Java.Lang.Object
 	{
-		private readonly Activity activity;
-		private readonly TextView titleView;
 		private readonly FrameLayout content;
 
 		internal Window(Activity activity, bool withTitle)
 		{
-			this.activity = activity;
 			var decor = new FrameLayout(activity);
 			if (withTitle)
-			{
-				titleView = new TextView(activity) { Id = Android.Resource.Id.ActionBarTitle };
-				decor.AddView(titleView);
-			}
+				decor.AddView(new TextView(activity) { Id = Android.Resource.Id.ActionBarTitle });
 			content = new FrameLayout(activity) { Id = Android.Resource.Id.Content };
 			decor.AddView(content);
 			DecorView = decor;
@@ -323,19 +320,10 @@ namespace Android.Views
 			if (view.Parent is ViewGroup parent)
 				parent.RemoveView(view);
 			content.AddView(view);
-			UpdateTitle();
-		}
-
-		internal void UpdateTitle()
-		{
-			if (titleView != null)
-				titleView.Text = activity.Title;
 		}
 
 		public View FindViewById(int id)
 		{
-			if (id == Android.Resource.Id.ActionBarTitle)
-				UpdateTitle();
 			return DecorView.FindViewById(id);
 		}
 
@@ -371,6 +359,8 @@ namespace Android.Views
 		};
 
 		private static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+		/// <summary>Each layout is parsed once; inflating only reads it.</summary>
+		private static readonly Dictionary<int, XElement> layouts = new Dictionary<int, XElement>();
 		private IFactory factory;
 
 		internal LayoutInflater(Context context)
@@ -410,11 +400,18 @@ namespace Android.Views
 		public View Inflate(int resource, ViewGroup root, bool attachToRoot)
 		{
 			XElement element;
-			string xml;
-			if (frameworkLayouts.TryGetValue(resource, out xml))
-				element = XElement.Parse(xml);
-			else
-				element = XDocument.Load(ResourceTable.FilePath("layout", resource, "Layout")).Root;
+			lock (layouts)
+			{
+				if (!layouts.TryGetValue(resource, out element))
+				{
+					string xml;
+					if (frameworkLayouts.TryGetValue(resource, out xml))
+						element = XElement.Parse(xml);
+					else
+						element = XDocument.Load(ResourceTable.FilePath("layout", resource, "Layout")).Root;
+					layouts.Add(resource, element);
+				}
+			}
 
 			var attrs = new XmlAttributeSet(element);
 			var view = CreateViewFromTag(element.Name.LocalName, attrs);

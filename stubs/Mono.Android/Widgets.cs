@@ -88,12 +88,6 @@ namespace Android.Widget
 
 		public void SetMaxWidth(int maxpixels) { }
 
-		/// <summary>The keyboard's action key (done, next...) pressed in this field.</summary>
-		public void OnEditorAction(ImeAction actionCode)
-		{
-			EditorAction?.Invoke(this, new EditorActionEventArgs(false, actionCode));
-		}
-
 		public class EditorActionEventArgs : EventArgs
 		{
 			public EditorActionEventArgs(bool handled, ImeAction actionId)
