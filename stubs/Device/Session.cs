@@ -35,7 +35,7 @@ namespace Device
 		private Dictionary<int, string> drawableNames;
 
 		/// <summary>How long a command may keep the app busy before the screen is printed anyway.</summary>
-		public int TimeoutMilliseconds { get; set; } = 30000;
+		public const int TimeoutMilliseconds = 30000;
 
 		private static Looper Looper { get { return AndroidHost.MainLooper; } }
 
@@ -174,13 +174,19 @@ namespace Device
 
 		// Commands (run on the main looper)
 
+		private int Id(string idName)
+		{
+			int id;
+			if (!ids.TryGetValue(idName, out id))
+				throw new CommandException("no id " + idName + " in Resource.Id");
+			return id;
+		}
+
 		private View Find(string idName)
 		{
 			if (string.IsNullOrEmpty(idName))
 				throw new CommandException("which view? give its id");
-			int id;
-			if (!ids.TryGetValue(idName, out id))
-				throw new CommandException("no id " + idName + " in Resource.Id");
+			var id = Id(idName);
 			foreach (var root in Roots())
 			{
 				var view = root.FindViewById(id);
@@ -257,26 +263,12 @@ namespace Device
 				search.SetQuery(text, false);
 				return;
 			}
-			var field = view as EditText ?? FirstEditText(view) ?? view as TextView;
+			var field = Descendants(view).OfType<EditText>().FirstOrDefault() ?? view as TextView;
 			if (field == null)
 				throw new CommandException("no text field there");
 			if (!field.Enabled)
 				throw new CommandException("the field is disabled");
 			field.Text = text;
-		}
-
-		private static EditText FirstEditText(View view)
-		{
-			if (view is EditText edit)
-				return edit;
-			if (view is ViewGroup group)
-				for (int i = 0; i < group.ChildCount; i++)
-				{
-					var found = FirstEditText(group.GetChildAt(i));
-					if (found != null)
-						return found;
-				}
-			return null;
 		}
 
 		private static void Check(View view, bool on)
@@ -323,9 +315,7 @@ namespace Device
 				top.OnOptionsItemSelected(AndroidHost.HomeItem);
 				return;
 			}
-			int id;
-			if (!ids.TryGetValue(idName, out id))
-				throw new CommandException("no id " + idName + " in Resource.Id");
+			var id = Id(idName);
 			var item = AndroidHost.ActionModeItems(top).FirstOrDefault(i => i.ItemId == id);
 			if (item != null)
 			{

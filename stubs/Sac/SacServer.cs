@@ -237,17 +237,17 @@ namespace Sac
 
         XElement InviaMalattia(Doctor doctor, XDocument request)
         {
-            var worker = Decrypt(Value(request, "codiceFiscale"))?.ToUpperInvariant();
+            var worker = Worker(request);
             if (string.IsNullOrEmpty(worker))
-                return NonOk(Cert + "invioMalattiaResponse", "Codice fiscale del lavoratore non valido");
+                return NonOk("invioMalattiaResponse", "Codice fiscale del lavoratore non valido");
 
             var malattia = request.Descendants().First(e => e.Name.LocalName == "malattia");
             DateTime release, start, end;
             if (!ParseDate(Value(malattia, "dataRilascio"), out release) || !ParseDate(Value(malattia, "dataInizio"), out start)
                 || !ParseDate(Value(malattia, "dataFine"), out end))
-                return NonOk(Cert + "invioMalattiaResponse", "Data non valida: le date devono avere la forma aaaa-mm-gg");
+                return NonOk("invioMalattiaResponse", "Data non valida: le date devono avere la forma aaaa-mm-gg");
             if (end < start)
-                return NonOk(Cert + "invioMalattiaResponse", "La data di fine prognosi è precedente alla data di inizio");
+                return NonOk("invioMalattiaResponse", "La data di fine prognosi è precedente alla data di inizio");
 
             var certificate = new Certificate
             {
@@ -270,7 +270,7 @@ namespace Sac
                     _certificates[worker] = list = new List<Certificate>();
                 list.Add(certificate);
             }
-            return new XElement(Cert + "invioMalattiaResponse", new XAttribute(XNamespace.Xmlns + "cert", Cert),
+            return Response("invioMalattiaResponse",
                 new XElement("ricevutaOkInvioMalattia",
                     new XElement("idCertificato", certificate.Id),
                     new XElement("dataRicezione", certificate.Received)));
@@ -278,9 +278,9 @@ namespace Sac
 
         XElement RicercaMalattia(Doctor doctor, XDocument request)
         {
-            var worker = Decrypt(Value(request, "codiceFiscale"))?.ToUpperInvariant();
+            var worker = Worker(request);
             if (string.IsNullOrEmpty(worker))
-                return NonOk(Cert + "ricercaMalattiaResponse", "Codice fiscale del lavoratore non valido");
+                return NonOk("ricercaMalattiaResponse", "Codice fiscale del lavoratore non valido");
 
             var ok = new XElement("ricevutaOkRicercaMalattia");
             lock (_lock)
@@ -292,32 +292,32 @@ namespace Sac
                         new XElement("dataRicezione", c.Received),
                         new XElement("annullato", c.CancelId != null ? "true" : "false"),
                         new XElement("malattia",
-                            new XElement("dataRilascio", c.ReleaseDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)),
-                            new XElement("dataInizio", c.StartDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)),
-                            new XElement("dataFine", c.EndDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)),
+                            new XElement("dataRilascio", c.ReleaseDate.ToString(DateFormat, CultureInfo.InvariantCulture)),
+                            new XElement("dataInizio", c.StartDate.ToString(DateFormat, CultureInfo.InvariantCulture)),
+                            new XElement("dataFine", c.EndDate.ToString(DateFormat, CultureInfo.InvariantCulture)),
                             new XElement("visita", c.Visit),
                             new XElement("tipoCertificato", c.Type))));
                 }
             }
-            return new XElement(Cert + "ricercaMalattiaResponse", new XAttribute(XNamespace.Xmlns + "cert", Cert), ok);
+            return Response("ricercaMalattiaResponse", ok);
         }
 
         XElement AnnullaMalattia(Doctor doctor, XDocument request)
         {
-            var worker = Decrypt(Value(request, "codiceFiscale"))?.ToUpperInvariant();
+            var worker = Worker(request);
             var id = Value(request, "idCertificato");
             string cancelId, received;
             lock (_lock)
             {
                 var certificate = worker == null ? null : CertificatesOf(worker, doctor).FirstOrDefault(c => c.Id == id);
                 if (certificate == null)
-                    return NonOk(Cert + "annullamentoMalattiaResponse", $"Certificato {id} non trovato per il lavoratore indicato");
+                    return NonOk("annullamentoMalattiaResponse", $"Certificato {id} non trovato per il lavoratore indicato");
                 if (certificate.CancelId != null)
-                    return NonOk(Cert + "annullamentoMalattiaResponse", $"Il certificato {id} è già stato annullato");
+                    return NonOk("annullamentoMalattiaResponse", $"Il certificato {id} è già stato annullato");
                 certificate.CancelId = cancelId = NewNumber();
                 received = Now();
             }
-            return new XElement(Cert + "annullamentoMalattiaResponse", new XAttribute(XNamespace.Xmlns + "cert", Cert),
+            return Response("annullamentoMalattiaResponse",
                 new XElement("ricevutaOkAnnullamentoMalattia",
                     new XElement("idAnnullamento", cancelId),
                     new XElement("dataRicezione", received)));
@@ -372,14 +372,28 @@ namespace Sac
                 new XElement("listaEsentiPerRedditoReturn", records));
         }
 
+        const string DateFormat = "yyyy-MM-dd";
+
         static bool ParseDate(string text, out DateTime date)
         {
-            return DateTime.TryParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out date);
+            return DateTime.TryParseExact(text, DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out date);
         }
 
-        static XElement NonOk(XName response, string description)
+        /// <summary>The worker's tax code, sent encrypted; null when it can't be read.</summary>
+        string Worker(XDocument request)
         {
-            return new XElement(response, new XAttribute(XNamespace.Xmlns + "cert", Cert),
+            return Decrypt(Value(request, "codiceFiscale"))?.ToUpperInvariant();
+        }
+
+        /// <summary>The operation's response element in the certificate service's namespace.</summary>
+        static XElement Response(string name, params object[] content)
+        {
+            return new XElement(Cert + name, new XAttribute(XNamespace.Xmlns + "cert", Cert), content);
+        }
+
+        static XElement NonOk(string response, string description)
+        {
+            return Response(response,
                 new XElement("ricevutaNonOk",
                     new XElement("errore",
                         new XElement("tipoErrore", "E"),
