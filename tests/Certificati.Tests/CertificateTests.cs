@@ -47,12 +47,8 @@ namespace Certificati.Tests
 		/// <summary>Sets the residence in Edit patient, opened from the worker data block, and saves it.</summary>
 		static string SetResidence(Device.Session session)
 		{
-			session.Run("tap WorkerDataBlock");
-			session.Run("type addressText Via Toledo 10");
-			session.Run("tap cityText");
-			session.Run("type citySearchView Napoli");
-			session.Run("item citySearchResults 0");
-			return session.Run("menu menu_save");
+			return TestApp.Run(session, "tap WorkerDataBlock", "type addressText Via Toledo 10", "tap cityText", "type citySearchView Napoli",
+				"item citySearchResults 0", "menu menu_save");
 		}
 
 		static string Protocol(string screen)
@@ -65,22 +61,9 @@ namespace Certificati.Tests
 			return ((SicknessNoteSentActivity)((ActivityGroup)AndroidHost.TopActivity).LocalActivityManager.CurrentActivity).ViewModel;
 		}
 
-		static Patient Worker(string taxCode)
-		{
-			return new Patient { Id = taxCode, TaxCode = taxCode, Name = "Chiara", Surname = "Marino", ResidenceAddress = "Via Ostiense 95",
-				ResidencePostalCode = "00154", ResidenceCity = "Roma", ResidenceProvince = "RM" };
-		}
-
 		static string Send(string taxCode, string typeNote = "Inizio", string incentives = null)
 		{
-			return new SogeiClient().SendSicknessNote(new SendSicknessNoteRequest
-			{
-				Patient = Worker(taxCode),
-				AslCode = "120201",
-				RegionCode = "120",
-				SicknessNote = new SicknessNoteMEF { ReleaseDate = DateTime.Today, StartDate = DateTime.Today, EndDate = DateTime.Today.AddDays(2),
-					VisitKind = "A", TypeNote = typeNote, DiagnosisNote = "Lombalgia", Incentives = incentives }
-			}).IdCertificato;
+			return TestApp.Send(new SogeiClient(), TestApp.Worker(taxCode), DateTime.Today, DateTime.Today.AddDays(2), typeNote, incentives).IdCertificato;
 		}
 
 		[Fact]
@@ -203,7 +186,7 @@ namespace Certificati.Tests
 				screen = Until(session, "con protocollo " + third);
 				Assert.Contains("con protocollo " + third + "\"", screen);
 
-				var row = Regex.Match(screen, @"\[sickNotesSentListView:(\d+)\] ""[^""]* con protocollo " + first).Groups[1].Value;
+				var row = TestApp.Row(screen, "sickNotesSentListView", "\"[^\"]* con protocollo " + first);
 				screen = session.Run("item sickNotesSentListView " + row);
 				Assert.Contains("action mode: [SicknessNoteSentMenu_Annulla]", screen);
 				Assert.Equal(first, SentList().SelectedSicknessNote.ProtocolId);
@@ -220,13 +203,13 @@ namespace Certificati.Tests
 				Assert.DoesNotContain("action mode:", screen);
 
 				// A cancelled certificate can't be selected again.
-				row = Regex.Match(screen, @"\[sickNotesSentListView:(\d+)\] ""[^""]* con protocollo " + first).Groups[1].Value;
+				row = TestApp.Row(screen, "sickNotesSentListView", "\"[^\"]* con protocollo " + first);
 				session.Run("item sickNotesSentListView " + row);
 				Assert.Null((object)SentList().SelectedSicknessNote);
 
 				// Cancelled elsewhere meanwhile: the SAC's refusal is shown.
-				new SogeiClient().CancelSicknessNote(new CancelSicknessNoteRequest { ProtocolId = second, Patient = Worker(Marino), AslCode = "120201", RegionCode = "120" });
-				row = Regex.Match(screen, @"\[sickNotesSentListView:(\d+)\] ""[^""]* con protocollo " + second).Groups[1].Value;
+				TestApp.Cancel(new SogeiClient(), TestApp.Worker(Marino), second);
+				row = TestApp.Row(screen, "sickNotesSentListView", "\"[^\"]* con protocollo " + second);
 				session.Run("item sickNotesSentListView " + row);
 				session.Run("menu SicknessNoteSentMenu_Annulla");
 				session.Run("press si, annulla");
@@ -321,7 +304,7 @@ namespace Certificati.Tests
 			string screen;
 			using (TestApp.Start(out screen))
 			{
-				var model = new SicknessNoteSentViewModel { Patient = Worker(Marino) };
+				var model = new SicknessNoteSentViewModel { Patient = TestApp.Worker(Marino) };
 				AndroidHost.MainLooper.Send(() => {
 					model.LoadAsync();
 					model.CurrentView = SicknessNoteSentViewModel.SentViewType.FromMEF;

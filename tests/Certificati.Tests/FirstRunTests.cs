@@ -15,11 +15,6 @@ namespace Certificati.Tests
 	/// </summary>
 	public class FirstRunTests
 	{
-		static Account MefAccount
-		{
-			get { return Context.Current.AccountFor(Constants.Slave.Account.MEFServiceName); }
-		}
-
 		static string Setting(string name)
 		{
 			return ApplicationController.Current.Settings.Get(name);

@@ -64,14 +64,14 @@ namespace Certificati.Tests
 					Run(session, "type AccessCodeUnlockText 00000" + i, "tap UnlockButton", "press OK");
 				screen = Run(session, "type AccessCodeUnlockText 000004", "tap UnlockButton");
 				Assert.Contains("\"Codice non valido. Hai ancora un tentativo disponibile. Riprova.\"", screen);
-				Assert.NotNull(Context.Current.AccountFor(Constants.Slave.Account.MEFServiceName));
+				Assert.NotNull(MefAccount);
 
 				screen = Run(session, "press OK", "type AccessCodeUnlockText 000005", "tap UnlockButton");
 				Assert.Contains("\"Codice non valido. Sarà ora necessario effettuare una nuova attivazione per continuare ad utilizzare l'app.\"", screen);
 				screen = Run(session, "press OK");
 				Assert.StartsWith("-- Certificati [WelcomeActivity]", screen);
 
-				Assert.Null(Context.Current.AccountFor(Constants.Slave.Account.MEFServiceName));
+				Assert.Null(MefAccount);
 				Assert.False(new PatientManager().AnyPatient());
 				Assert.False(ApplicationController.Current.GetService<ISecurityService>().HasAccessCode());
 			}

@@ -1,11 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using cyriLia.Certificati;
 using cyriLia.Certificati.Core;
 using cyriLia.Certificati.Core.Client;
 using cyriLia.Certificati.Core.Model;
-using Xamarin.Auth;
 using Xunit;
 
 namespace Certificati.Tests
@@ -29,51 +27,19 @@ namespace Certificati.Tests
 			_session.Dispose();
 		}
 
-		/// <summary>The account the authorization screen builds from what the doctor typed.</summary>
-		static Account AccountOf(string password = TestApp.Password, string pincode = TestApp.Pincode)
-		{
-			return new Account(TestApp.User, new Dictionary<string, string>
-			{
-				{ "Username", TestApp.User },
-				{ "Password", password },
-				{ "Pincode", pincode },
-				{ "ActivationCode", "ATTIVAZIONE" },
-				{ "AslCode", "120201" },
-				{ "RegionCode", "120" },
-			});
-		}
-
 		static SogeiClient Client(string password = TestApp.Password, string pincode = TestApp.Pincode)
 		{
-			return new SogeiClient(AccountOf(password, pincode));
+			return new SogeiClient(TestApp.ActivatedAccount(password, pincode));
 		}
 
 		static Practitioner Practitioner()
 		{
-			return cyriLia.Certificati.Core.Model.Practitioner.LoadFromAccount(AccountOf());
+			return cyriLia.Certificati.Core.Model.Practitioner.LoadFromAccount(TestApp.ActivatedAccount());
 		}
 
 		static Patient Worker(string taxCode = "FRRGLI90S63H501S")
 		{
-			return new Patient { Id = taxCode, TaxCode = taxCode, Name = "Giulia", Surname = "Ferrari", ResidenceAddress = "Viale Marconi 18",
-				ResidencePostalCode = "00146", ResidenceCity = "Roma", ResidenceProvince = "RM" };
-		}
-
-		static SendSicknessNoteResponse Send(SogeiClient client, Patient worker, DateTime start, DateTime end)
-		{
-			return client.SendSicknessNote(new SendSicknessNoteRequest
-			{
-				Patient = worker,
-				AslCode = "120201",
-				RegionCode = "120",
-				SicknessNote = new SicknessNoteMEF { ReleaseDate = start, StartDate = start, EndDate = end, VisitKind = "A",
-					TypeNote = "Inizio", DiagnosisNote = "Influenza", Incentives = "Terapia salvavita" }
-			});
-		}
-
-		static CancelSicknessNoteResponse Cancel(SogeiClient client, Patient worker, string protocolId)
-		{
-			return client.CancelSicknessNote(new CancelSicknessNoteRequest { ProtocolId = protocolId, Patient = worker, AslCode = "120201", RegionCode = "120" });
+			return TestApp.Worker(taxCode);
 		}
 
 		[Fact]
@@ -100,7 +66,7 @@ namespace Certificati.Tests
 			var worker = Worker();
 			var start = DateTime.Today;
 
-			var sent = Send(client, worker, start, start.AddDays(3));
+			var sent = TestApp.Send(client, worker, start, start.AddDays(3));
 
 			Assert.False(string.IsNullOrEmpty(sent.IdCertificato));
 			Assert.True((DateTime.Now - sent.ReceiptDate).Duration() < TimeSpan.FromMinutes(5));
@@ -118,20 +84,20 @@ namespace Certificati.Tests
 		{
 			var client = Client();
 			var worker = Worker("RMNFNC78H09H501U");
-			var sent = Send(client, worker, DateTime.Today, DateTime.Today.AddDays(1));
+			var sent = TestApp.Send(client, worker, DateTime.Today, DateTime.Today.AddDays(1));
 
-			var cancelled = Cancel(client, worker, sent.IdCertificato);
+			var cancelled = TestApp.Cancel(client, worker, sent.IdCertificato);
 
 			Assert.False(string.IsNullOrEmpty(cancelled.IdAnnullamento));
 			Assert.True(client.ListaCertificati(worker.TaxCode, "120", "120201").Single(n => n.ProtocolId == sent.IdCertificato).Deleted);
-			var refused = Assert.Throws<Exception>(() => Cancel(client, worker, sent.IdCertificato));
+			var refused = Assert.Throws<Exception>(() => TestApp.Cancel(client, worker, sent.IdCertificato));
 			Assert.Contains("già stato annullato", refused.Message);
 		}
 
 		[Fact]
 		public void SendSicknessNote_EndingBeforeItStarts_IsRefusedWithTheSacDescription()
 		{
-			var refused = Assert.Throws<Exception>(() => Send(Client(), Worker(), DateTime.Today, DateTime.Today.AddDays(-2)));
+			var refused = Assert.Throws<Exception>(() => TestApp.Send(Client(), Worker(), DateTime.Today, DateTime.Today.AddDays(-2)));
 
 			Assert.Contains("precedente alla data di inizio", refused.Message);
 		}
@@ -147,7 +113,7 @@ namespace Certificati.Tests
 		[Fact]
 		public void WrongPincode_GivesTheInvalidUserFault_AndAdvisesCheckingTheSettings()
 		{
-			var refused = Assert.Throws<Exception>(() => Send(Client(pincode: "0000000000"), Worker(), DateTime.Today, DateTime.Today.AddDays(1)));
+			var refused = Assert.Throws<Exception>(() => TestApp.Send(Client(pincode: "0000000000"), Worker(), DateTime.Today, DateTime.Today.AddDays(1)));
 
 			Assert.Contains("Identificativo utente non valido", refused.Message);
 			Assert.Contains("Verificare le credenziali nelle impostazioni", refused.Message);

@@ -7,6 +7,8 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using Android.App;
 using cyriLia.Certificati;
+using cyriLia.Certificati.Core.Client;
+using cyriLia.Certificati.Core.Model;
 using cyriLia.Certificati.Droid;
 using Xamarin.Auth;
 using Xunit;
@@ -60,21 +62,32 @@ namespace Certificati.Tests
 			return directory;
 		}
 
+		/// <summary>The account the authorization screen builds from what the doctor typed.</summary>
+		public static Account ActivatedAccount(string password = Password, string pincode = Pincode)
+		{
+			return new Account(User, new Dictionary<string, string>
+			{
+				{ "Username", User },
+				{ "Password", password },
+				{ "Pincode", pincode },
+				{ "ActivationCode", "ATTIVAZIONE" },
+				{ "AslCode", "120201" },
+				{ "RegionCode", "120" },
+			});
+		}
+
+		public static Account MefAccount
+		{
+			get { return cyriLia.Certificati.Core.Context.Current.AccountFor(Constants.Slave.Account.MEFServiceName); }
+		}
+
 		/// <summary>
 		/// The state a completed activation leaves: the account saved and the "notlogged"
 		/// preference "0" (the licence check itself is never passed).
 		/// </summary>
-		public static void SaveActivatedAccount(Dictionary<string, string> preferences, string password = Password)
+		public static void SaveActivatedAccount(Dictionary<string, string> preferences)
 		{
-			cyriLia.Certificati.Core.Context.Current.SaveAccount(Constants.Slave.Account.MEFServiceName, new Account(User, new Dictionary<string, string>
-			{
-				{ "Username", User },
-				{ "Password", password },
-				{ "Pincode", Pincode },
-				{ "ActivationCode", "ATTIVAZIONE" },
-				{ "AslCode", "120201" },
-				{ "RegionCode", "120" },
-			}));
+			cyriLia.Certificati.Core.Context.Current.SaveAccount(Constants.Slave.Account.MEFServiceName, ActivatedAccount());
 			preferences[Constants.Settings.NotLogged] = "0";
 			preferences[Constants.Settings.MEFCodiceAsl] = "120201";
 			preferences[Constants.Settings.MEFCodiceRegione] = "120";
@@ -156,10 +169,39 @@ namespace Certificati.Tests
 			return session;
 		}
 
+		/// <summary>The index of the first row of the list whose text matches the pattern.</summary>
+		public static string Row(string screen, string listId, string pattern)
+		{
+			return Regex.Match(screen, @"\[" + listId + @":(\d+)\] " + pattern).Groups[1].Value;
+		}
+
 		public static string OpenPatient(Device.Session session, string screen, string name)
 		{
-			var row = Regex.Match(screen, @"\[patientsListView:(\d+)\] """ + name + "\"").Groups[1].Value;
-			return session.Run("item patientsListView " + row);
+			return session.Run("item patientsListView " + Row(screen, "patientsListView", "\"" + name + "\""));
+		}
+
+		/// <summary>A worker with the residence the SAC requires.</summary>
+		public static Patient Worker(string taxCode)
+		{
+			return new Patient { Id = taxCode, TaxCode = taxCode, ResidenceAddress = "Via Ostiense 95", ResidencePostalCode = "00154",
+				ResidenceCity = "Roma", ResidenceProvince = "RM" };
+		}
+
+		public static SendSicknessNoteResponse Send(SogeiClient client, Patient worker, DateTime start, DateTime end, string typeNote = "Inizio", string incentives = null)
+		{
+			return client.SendSicknessNote(new SendSicknessNoteRequest
+			{
+				Patient = worker,
+				AslCode = "120201",
+				RegionCode = "120",
+				SicknessNote = new SicknessNoteMEF { ReleaseDate = start, StartDate = start, EndDate = end, VisitKind = "A",
+					TypeNote = typeNote, DiagnosisNote = "Lombalgia", Incentives = incentives }
+			});
+		}
+
+		public static CancelSicknessNoteResponse Cancel(SogeiClient client, Patient worker, string protocolId)
+		{
+			return client.CancelSicknessNote(new CancelSicknessNoteRequest { ProtocolId = protocolId, Patient = worker, AslCode = "120201", RegionCode = "120" });
 		}
 	}
 }
